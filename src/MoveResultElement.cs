@@ -1,0 +1,224 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.UI;
+
+/// <summary>
+/// Image loaded from the local cache or the web and kept hidden until Show. An empty url means
+/// nothing is loaded and Show and Hide do nothing.
+/// </summary>
+public class MoveResultElement : MonoBehaviour
+{
+    public string url;
+
+    private Image Myimage;
+
+    public int id;
+
+    public string hueShift;
+
+    public string rawedge;
+
+    public string action;
+
+    public string sound;
+
+    public change_id_url[] changeidurls;
+
+    private BrightnessSaturationAndContrast imageEffect;
+
+    public GameObject png;
+
+    private bool showed;
+
+    private void Start()
+    {
+        // This is a global quality setting, applied again by every instance.
+        QualitySettings.antiAliasing = 8;
+        this.Myimage = base.transform.GetComponent<Image>();
+        this.Myimage.enabled = false;
+    }
+
+    public void LoadImg(string address)
+    {
+        // The address is stored even when empty, so a later Show or Hide also becomes a no-op.
+        this.url = address;
+        if (this.url == "")
+        {
+            return;
+        }
+        base.StartCoroutine(this.Load());
+    }
+
+    /// <summary>
+    /// Same as LoadImg, but returns the routine so the caller can wait until the image is set.
+    /// </summary>
+    public IEnumerator LoadImgAsync(string address)
+    {
+        this.url = address;
+        if (this.url != "")
+        {
+            yield return this.Load();
+        }
+        yield break;
+    }
+
+    public void Show()
+    {
+        if (this.url == "")
+        {
+            return;
+        }
+        this.Myimage.enabled = true;
+        this.showed = true;
+    }
+
+    public void Hide()
+    {
+        if (this.url == "")
+        {
+            return;
+        }
+        this.Myimage.enabled = false;
+        this.showed = false;
+    }
+
+    public bool IsShown()
+    {
+        return this.showed;
+    }
+
+    private void Update()
+    {
+    }
+
+    public string ReplacelocalImg(string address)
+    {
+        string text = address.Replace("https://", "");
+        text = text.Replace("http://", "");
+        string[] array = text.Split(new char[]
+        {
+            '/'
+        });
+        text = text.Replace(array[0], "");
+        return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
+    }
+
+    private IEnumerator Load()
+    {
+        if (this.imageEffect == null)
+        {
+            this.imageEffect = base.gameObject.AddComponent<BrightnessSaturationAndContrast>();
+        }
+        this.Myimage = base.transform.GetComponent<Image>();
+        // Tries the local file first; on any error it loads the original url.
+        WWW www = new WWW(this.ReplacelocalImg(this.url));
+        yield return www;
+        if (www != null && string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log("11111111url::::: " + this.ReplacelocalImg(this.url));
+            // An empty hueShift uses the decoded texture directly. A null or non-empty hueShift
+            // goes through the image effect.
+            if (this.hueShift != null && this.hueShift.Length == 0)
+            {
+                if (this.rawedge == "1")
+                {
+                    Texture2D texture2D3 = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
+                    // Point filtering keeps pixel edges sharp when the image is scaled.
+                    texture2D3.filterMode = FilterMode.Point;
+                    www.LoadImageIntoTexture(texture2D3);
+                    Sprite overrideSprite = Sprite.Create(texture2D3, new Rect(0f, 0f, (float)texture2D3.width, (float)texture2D3.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = overrideSprite;
+                    this.Myimage.preserveAspect = true;
+                    www.Dispose();
+                }
+                else
+                {
+                    Texture2D texture2D4 = www.texture;
+                    texture2D4.filterMode = FilterMode.Point;
+                    Sprite overrideSprite2 = Sprite.Create(texture2D4, new Rect(0f, 0f, (float)texture2D4.width, (float)texture2D4.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = overrideSprite2;
+                    this.Myimage.preserveAspect = true;
+                    www.Dispose();
+                }
+                Resources.UnloadUnusedAssets();
+            }
+            else
+            {
+                Texture2D texture2D = www.texture;
+                // Renders through the effect into a pooled temporary target and reads it back with
+                // ReadPixels. The previous active target is restored and the temporary released,
+                // because temporaries are shared.
+                RenderTexture temporary = RenderTexture.GetTemporary(www.texture.width, www.texture.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                RenderTexture active = RenderTexture.active;
+                // The effect always runs with hueShift 0; the string only selects this path.
+                this.imageEffect.hueShift = 0f;
+                this.imageEffect.renderImage(www.texture, temporary);
+                // Waits for the end of the frame before ReadPixels reads the rendered target.
+                yield return this.frameEnd;
+                RenderTexture.active = temporary;
+                Texture2D texture2D2 = new Texture2D(texture2D.width, texture2D.height, TextureFormat.RGBA32, false);
+                texture2D2.ReadPixels(new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), 0, 0);
+                texture2D2.Apply();
+                this.Myimage.sprite = Sprite.Create(texture2D2, new Rect(0f, 0f, (float)texture2D2.width, (float)texture2D2.height), new Vector2(0.5f, 0.5f));
+                RenderTexture.active = active;
+                RenderTexture.ReleaseTemporary(temporary);
+            }
+        }
+        else
+        {
+            WWW www2 = new WWW(this.url);
+            yield return www2;
+            if (www2 != null && string.IsNullOrEmpty(www2.error))
+            {
+                Debug.Log("22222222url::::: " + this.url);
+                if (this.hueShift != null && this.hueShift.Length == 0)
+                {
+                    if (this.rawedge == "1")
+                    {
+                        Texture2D texture2D7 = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
+                        texture2D7.filterMode = FilterMode.Point;
+                        www2.LoadImageIntoTexture(texture2D7);
+                        Sprite overrideSprite3 = Sprite.Create(texture2D7, new Rect(0f, 0f, (float)texture2D7.width, (float)texture2D7.height), new Vector2(0.5f, 0.5f));
+                        this.Myimage.sprite = overrideSprite3;
+                        this.Myimage.preserveAspect = true;
+                        www2.Dispose();
+                        www2 = null;
+                    }
+                    else
+                    {
+                        Texture2D texture2D8 = www2.texture;
+                        texture2D8.filterMode = FilterMode.Point;
+                        Sprite overrideSprite4 = Sprite.Create(texture2D8, new Rect(0f, 0f, (float)texture2D8.width, (float)texture2D8.height), new Vector2(0.5f, 0.5f));
+                        this.Myimage.sprite = overrideSprite4;
+                        this.Myimage.preserveAspect = true;
+                        www2.Dispose();
+                        www2 = null;
+                    }
+                    Resources.UnloadUnusedAssets();
+                }
+                else
+                {
+                    Texture2D texture2D5 = www2.texture;
+                    RenderTexture temporary2 = RenderTexture.GetTemporary(www2.texture.width, www2.texture.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                    RenderTexture active2 = RenderTexture.active;
+                    this.imageEffect.hueShift = 0f;
+                    this.imageEffect.renderImage(www2.texture, temporary2);
+                    yield return this.frameEnd;
+                    RenderTexture.active = temporary2;
+                    Texture2D texture2D6 = new Texture2D(texture2D5.width, texture2D5.height, TextureFormat.RGBA32, false);
+                    texture2D6.ReadPixels(new Rect(0f, 0f, (float)texture2D5.width, (float)texture2D5.height), 0, 0);
+                    texture2D6.Apply();
+                    this.Myimage.sprite = Sprite.Create(texture2D6, new Rect(0f, 0f, (float)texture2D6.width, (float)texture2D6.height), new Vector2(0.5f, 0.5f));
+                    RenderTexture.active = active2;
+                    RenderTexture.ReleaseTemporary(temporary2);
+                }
+            }
+        }
+        yield break;
+    }
+
+    private WaitForEndOfFrame frameEnd = new WaitForEndOfFrame();
+}
