@@ -36,7 +36,7 @@ public class BaseLogic : MonoBehaviour {
         Game2Scene.Add("Drawline", "Scenes/DrawlineScene");
         Game2Scene.Add("rotatepuzzle", "Scenes/RotatePuzzleScene");
         Game2Scene.Add("Drawboard", "Scenes/New Scene");
-        Game2Scene.Add("ar","Scenes / ar");
+        Game2Scene.Add("ar","Scenes/ar");
 		}
 
     /// <summary>
@@ -128,7 +128,25 @@ public class BaseLogic : MonoBehaviour {
 
     public virtual void InitResources(string path)
     {
-       
+        LocalResource = path;
+    }
+
+    /// <summary>
+    /// Reports right to the host, as ChooseObject's doright does.
+    /// </summary>
+    protected void doRight(AnswerInfo answerinfo)
+    {
+        string json = "{\"transitions\":\"";
+        json += answerinfo.righturl;
+        json += "\",\"transitionsduration\":\"";
+        json += answerinfo.rightduration;
+        json += "\", \"sound\":\"";
+        json += answerinfo.rightsound;
+        json += "\", \"block\":\"";
+        json += answerinfo.rightblock;
+        json += "\", \"base64\":\"";
+        json += "\"}";
+        new AIInterface().doInternalOperate("doRight", json);
     }
 
     public virtual void InitElementByStr(string strInput)

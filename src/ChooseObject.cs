@@ -797,18 +797,17 @@ public class ChooseObject : MonoBehaviour
 	}
 	/// <summary>
 	/// Waits doneblock ms, shows the done image with its sound, waits doneduration ms, then reports
-	/// right. With integer fields, /1000 drops the remainder, so 1500 becomes a 1-second wait. An
-	/// empty doneurl skips straight to doRight.
+	/// right. An empty doneurl skips straight to doRight.
 	/// </summary>
 	IEnumerator doright()
 	{
 		Debug.Log("doright ");
 		if(answerinfo.doneurl.Length>0)
 		{
-  			yield return new WaitForSeconds(answerinfo.doneblock/1000);
+  			yield return new WaitForSeconds(answerinfo.doneblock/1000f);
  			SoundPlayer.Play(answerinfo.donesound);
  			GameObject.Find("GameLogic").GetComponent<GameLogic>().SetDoneImage(answerinfo.doneurl);
- 			yield return new WaitForSeconds(answerinfo.doneduration/1000);			
+ 			yield return new WaitForSeconds(answerinfo.doneduration/1000f);			
 		}
 		else{
 			yield return new WaitForSeconds(0);

@@ -666,12 +666,9 @@ public class DrawBoard : MonoBehaviour
       if(drawTpye == 9) {
         for(int i = 0; i < moveresult_list.Count; i++)
         {
-          // In type 9 the loop plays every result's sound on each press, not only the matched one.
-          // It also checks completion once for each result, so doright can be started more than
-          // once.
+          // In type 9 a press shows the matched result, plays its sound and records the id.
           if(moveresult_list[i].id == obj.id) {
             moveresult_list[i].Show ();
-          }
           if (moveresult_list [i].sound != null) {
 							SoundPlayer.Play (moveresult_list [i].sound);
 		      }
@@ -682,6 +679,7 @@ public class DrawBoard : MonoBehaviour
           // SetMoveResultInfo.
           if(drawIds.Count == ids.Count) {
 					    StartCoroutine(doright());
+          }
           }
         }
       }

@@ -420,6 +420,12 @@ public class DrawlineLogic : BaseLogic {
                 obj.transform.SetSiblingIndex(1);
                 choose_result_list.Add(obj);
             }
+            else if (elementInfo.questions[i].action == "process")
+            {
+                chooseObject.Hide();
+                chooseObject.processid = elementInfo.questions[i].processid;
+                choose_process_list.Add(obj);
+            }
             else
             {
                 elementquestions.Add(elementInfo.questions[i]);

@@ -32,10 +32,9 @@ public class RotatePuzzleElement : MonoBehaviour {
         if (rotating)
         {
             rotate_count += 1;
-            // The animation uses +90 per step while Init uses -90, so the animated direction
-            // differs from the initial one.
-            Quaternion beginAngle = Quaternion.AngleAxis(90 * last_rotate, Vector3.forward);
-            Quaternion endAngle = Quaternion.AngleAxis(90 * current_rotate, Vector3.forward);
+            // The animation uses -90 per step, as Init does.
+            Quaternion beginAngle = Quaternion.AngleAxis(-90 * last_rotate, Vector3.forward);
+            Quaternion endAngle = Quaternion.AngleAxis(-90 * current_rotate, Vector3.forward);
             // Slerps over 15 frames, so how long the animation takes depends on frame rate;
             // completion is checked only when it ends.
             transform.localRotation = Quaternion.Slerp(beginAngle, endAngle, 1f * rotate_count / 15);
