@@ -252,10 +252,7 @@ public class GameLogic : BaseLogic
     {
         foreach (ChooseObject card in cards)
         {
-            if (opencards.Contains(card.id))
-            {
-                card.Rotate();
-            }
+            card.Rotate();
         }
         opencards.Clear();
     }
