@@ -399,7 +399,6 @@ public class ChooseObject : MonoBehaviour
 		}
 		if(findtype == 5)
 		{
-			GameObject.Find("GameLogic").GetComponent<BaseLogic>().ChooseFindSameElement(id);
 			return;
 		}
 		if(findtype == 6)
