@@ -613,6 +613,7 @@ public class ChooseObject : MonoBehaviour
 		if(action=="nextstep")
 		{
 			GameObject.Find("GameLogic").GetComponent<GameLogic>().doNextPaintingStep();
+			return;
 		}
 		if(action=="doright")
 		{
