@@ -107,7 +107,8 @@ namespace UnityEngine.EventSystems
             Graphic g = root.GetComponent<Graphic>();
             Vector3 centre = root.transform.position;
             Vector2 size = root.GetComponent<RectTransform>().sizeDelta;
-            if (g != null && g.enabled && g.raycastTarget && Math.Abs(point.x - centre.x) <= size.x / 2 && Math.Abs(point.y - centre.y) <= size.y / 2)
+            Vector2 min = new Vector2(centre.x - size.x / 2, centre.y - size.y / 2);
+            if (g != null && g.enabled && g.raycastTarget && point.x >= min.x && point.x < min.x + size.x && point.y >= min.y && point.y < min.y + size.y)
             {
                 hit = root.transform;
             }
