@@ -281,8 +281,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A running coroutine. A nested IEnumerator runs to its end before its caller goes on; null waits
-    /// a frame, WaitForSeconds game time, WaitForEndOfFrame the frame's end, a WWW its download and a
-    /// Coroutine its end.
+    /// a frame, WaitForSeconds game time, WaitForEndOfFrame the frame's end and a WWW its download.
     /// </summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -303,7 +302,6 @@ namespace UnityEngine
         {
             if (wait is WaitForSeconds) return Time.time >= waitUntil - 1e-4f;
             if (wait is WWW www) return www.isDone;
-            if (wait is Coroutine c) return c.done;
             return !(wait is WaitForEndOfFrame) && Time.frameCount > waitFrame;
         }
 

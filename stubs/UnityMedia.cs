@@ -103,11 +103,11 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { RGB24, RGBA32 }
+    public enum FilterMode { Point }
     public enum RenderTextureFormat { ARGB32 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
-    public enum AudioType { UNKNOWN, WAV = 20, MPEG = 13 }
+    public enum RenderTextureReadWrite { sRGB }
+    public enum AudioType { WAV }
 
     public class Texture : Object
     {
@@ -248,8 +248,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
         public Material(Shader shader)
         {
             this.shader = shader;
@@ -265,7 +263,7 @@ namespace UnityEngine
         public Shader shader { get; private set; }
         public int renderQueue = 3000;
         public Texture mainTexture;
-        public void SetFloat(string name, float value) { floats[name] = value; }
+        public void SetFloat(string name, float value) { }
     }
 
     public class Renderer : Component

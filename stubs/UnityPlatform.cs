@@ -8,7 +8,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {
