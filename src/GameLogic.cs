@@ -19,12 +19,22 @@ public class GameLogic : BaseLogic
 
     private DrawBoard board;
     private List<ChooseObject> choose_list = new List<ChooseObject>();
-    private List<ChooseObject> cards = new List<ChooseObject>();
-    private List<ChooseObject> seals = new List<ChooseObject>();
     /// <summary>Ids of the cards that are face up; every card starts face up until readygo.</summary>
     private List<int> opencards = new List<int>();
     private List<string> choosesselect = new List<string>();
     private int firstcard;
+
+    /// <summary>The cards of a findsameturn or findturn page.</summary>
+    private List<ChooseObject> cards
+    {
+        get { return choose_list.FindAll(c => c.findtype == 8 || c.findtype == 17); }
+    }
+
+    /// <summary>The seals placed on an elementsealing page.</summary>
+    private List<ChooseObject> seals
+    {
+        get { return choose_list.FindAll(c => c.findtype == 2); }
+    }
     private int submitQuestionID;
     private int elementSealingID;
 
@@ -89,8 +99,6 @@ public class GameLogic : BaseLogic
             Destroy(c.gameObject);
         }
         choose_list.Clear();
-        cards.Clear();
-        seals.Clear();
         opencards.Clear();
         choosesselect.Clear();
         firstcard = 0;
@@ -130,7 +138,6 @@ public class GameLogic : BaseLogic
                 chooseObject.Show();
                 if (chooseObject.findtype == 8 || chooseObject.findtype == 17)
                 {
-                    cards.Add(chooseObject);
                     opencards.Add(chooseObject.id);
                 }
             }
@@ -292,7 +299,7 @@ public class GameLogic : BaseLogic
     /// <summary>Shows every unmatched card for a second.</summary>
     public void clickTurnTips()
     {
-        ShowCards(cards.ConvertAll(c => c.id).FindAll(id => !findchooseselects(id)));
+        ShowCards(cards.ConvertAll(c => c.id));
     }
 
     public void ChooseFindTurn(int id)
@@ -377,7 +384,6 @@ public class GameLogic : BaseLogic
         ChooseObject seal = AddChooseObject(stamp, neweleInfo, 2);
         seal.Init(stamp.image, "", pos.x / size.x, 1f - pos.y / size.y, (float)stamp.width, (float)stamp.height);
         seal.Show();
-        seals.Add(seal);
     }
 
     /// <summary>Raises every placed seal and tells whether any was placed.</summary>
