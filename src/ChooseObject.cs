@@ -629,6 +629,7 @@ public class ChooseObject : MonoBehaviour
 			json+="\"}";
 			Debug.Log(json);
 			aiScript.doInternalOperate("doRight", json);
+			return;
 		}
 		if(action.CompareTo("turnright")==0)
 		{

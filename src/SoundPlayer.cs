@@ -127,7 +127,7 @@ public class SoundPlayer : MonoBehaviour
 
     private IEnumerator AsyncLoadMusic(string mp3_urls)
     {
-        WWW www = new WWW(mp3_urls);
+        WWW www = new WWW(ReplacelocalImg2(mp3_urls));
         yield return www;
         if (www.error != null)
         {
@@ -164,7 +164,7 @@ public class SoundPlayer : MonoBehaviour
             '/'
         });
         text = text.Replace(array[0], "");
-        text = GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
+        text = GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + text;
         if (File.Exists(text))
         {
             Debug.Log("ReplacelocalImg2ReplacelocalImg2ReplacelocalImg2");

@@ -281,7 +281,7 @@ public class WebPic : MonoBehaviour
 
     /// <summary>
     /// Coroutine version of LoadImage that always shows the content and only finishes after a PNG
-    /// has loaded; GIFs come only from url, never from the local copy.
+    /// has loaded; a GIF's local copy is preferred, as in LoadImage.
     /// </summary>
     public IEnumerator LoadImageAsync (string url, float left, float top, float width, float height)
     {
@@ -301,7 +301,7 @@ public class WebPic : MonoBehaviour
             AnimatedGifPlayer player = gif.GetComponent<AnimatedGifPlayer>();
        
             {
-                player.FileName = url;
+                player.FileName = File.Exists(ReplacelocalImg2(url)) ? ReplacelocalImg2(url) : url;
             }
             player.AutoPlay = true;
             player.Init(true);

@@ -46,9 +46,9 @@ public class DragPageTests : HostTest
         return "{'elementid':" + id + ",'drawresulturl':'" + Png("r" + id + ".png") + "'," + Box(left, top) + more + "}";
     }
 
-    string Piece(int id, double left, double top, string more = "")
+    string Piece(int id, double left, double top, string more = "", string image = null)
     {
-        return "{'elementid':" + id + ",'image':'" + Png("piece.png") + "','left':" + F(left) + ",'top':" + F(top) + ",'width':0.1,'height':0.1" + more + "}";
+        return "{'elementid':" + id + ",'image':'" + (image ?? Png("piece.png")) + "','left':" + F(left) + ",'top':" + F(top) + ",'width':0.1,'height':0.1" + more + "}";
     }
 
     static string Button(string action, double left)
@@ -66,8 +66,9 @@ public class DragPageTests : HostTest
     [Fact]
     public void RightElementOnItsTargetShowsTheResultAndAnswersRight()
     {
-        DragPage("movedraw", 1, Target(1, 0.6, 0.3, ",'sound':'tips'") + "," + Target(2, 0.6, 0.7), Piece(1, 0.2, 0.3) + "," + Piece(2, 0.2, 0.7));
+        DragPage("movedraw", 1, Target(1, 0.6, 0.3, ",'sound':'tips'") + "," + Target(2, 0.6, 0.7), Piece(1, 0.2, 0.3) + "," + Piece(2, 0.2, 0.7, "", File("anim.gif", MediaTests.Gif(10, 10))));
         Vector2 start = Element(1).GetComponent<RectTransform>().anchoredPosition;
+        Assert.True(Element(1).GetComponent<WebPic>().gif.GetComponent<RawImage>().enabled);
 
         Drag(0.2, 0.7, 0.6, 0.3);
         Run("wait 0.2");

@@ -49,7 +49,7 @@ public class MediaTests : HostTest
     {
         string q = "'image':'" + Png("fs/card.png") + "','width':0.1,'height':0.1";
         Page("[{'type':'findsame','answer':{'righturl':'r.gif'},'questions':["
-            + "{'elementid':1,'left':0.2,'top':0.3," + q + "},{'elementid':101,'left':0.2,'top':0.7," + q + "},"
+            + "{'elementid':1,'left':0.2,'top':0.3,'sound':'" + File("fs/card.wav", new byte[] { 82, 73, 70, 70 }) + "'," + q + "},{'elementid':101,'left':0.2,'top':0.7," + q + "},"
             + "{'elementid':2,'left':0.4,'top':0.3," + q + "},{'elementid':102,'left':0.4,'top':0.7," + q + "},"
             + "{'elementid':1,'action':'result','left':0.8,'top':0.2," + q + "},{'elementid':2,'action':'result','left':0.8,'top':0.4," + q + "},"
             + "{'action':'process','processid':'1','left':0.6,'top':0.6," + q + "},{'action':'process','processid':'2','left':0.8,'top':0.8," + q + "}]}]");
@@ -70,6 +70,7 @@ public class MediaTests : HostTest
         Assert.Equal(new[] { true, true, true, true }, Shown());
         Assert.Single(Sent("doRight"));
         Assert.Equal(1, Sounds("shortwrong"));
+        Assert.Equal(2, Sounds("New Game Object"));
     }
 
     [Fact]
@@ -246,7 +247,7 @@ public class MediaTests : HostTest
     }
 
     /// <summary>A 3×2 GIF89a with two frames of the given delays (hundredths of a second).</summary>
-    static byte[] Gif(int delay1, int delay2)
+    internal static byte[] Gif(int delay1, int delay2)
     {
         List<byte> b = new List<byte>("GIF89a"u8.ToArray()) { 3, 0, 2, 0, 0x80, 0, 0, 0, 0, 0, 255, 255, 255 };
         foreach (int delay in new[] { delay1, delay2 })

@@ -37,17 +37,16 @@ public class ScenesTests : HostTest
     [Fact]
     public void NamedClipsPlayAndLongNamesLoadFromTheirAddress()
     {
-        string wav = Path.Combine(folder, "ding.wav");
-        File("ding.wav", new byte[] { 82, 73, 70, 70 });
+        string wav = File("snd/ding.wav", new byte[] { 82, 73, 70, 70 });
         Page("[{'type':'choose','questions':[{'elementid':1,'sound':'right','left':0.2,'top':0.5,'width':0.1,'height':0.1},"
             + "{'elementid':2,'sound':'bell','left':0.5,'top':0.5,'width':0.1,'height':0.1},"
-            + "{'elementid':3,'sound':'file://" + wav + "','left':0.8,'top':0.5,'width':0.1,'height':0.1}]}]");
+            + "{'elementid':3,'sound':'" + wav + "','left':0.8,'top':0.5,'width':0.1,'height':0.1}]}]");
         Tap(0.2, 0.5);
         Tap(0.5, 0.5);
         Tap(0.8, 0.5);
 
         Assert.Equal(new[] { "sound right", "sound New Game Object" }, Lines.Where(l => l.StartsWith("sound ")));
         Transform manager = GameObject.Find("SoundManager").transform;
-        Assert.Equal("file://" + wav, manager.GetChild(manager.childCount - 1).GetComponent<AudioSource>().clip.name);
+        Assert.Equal("file://" + Path.Combine(folder, "snd/ding.wav"), manager.GetChild(manager.childCount - 1).GetComponent<AudioSource>().clip.name);
     }
 }
