@@ -35,6 +35,8 @@ public class AIInterface : MonoBehaviour
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject> ("currentActivity");
         jo.Call ("doOperate", dataStr);
 
+#elif UNITY_IOS
+        doOperate(dataStr);
 #endif
     }
 

@@ -1,9 +1,11 @@
 using UnityEngine;
 
 public class ARDev : MonoBehaviour {
+    private WebCamTexture mCamTex;
+
     private void Start()
     {
-        WebCamTexture mCamTex = new WebCamTexture();
+        mCamTex = new WebCamTexture();
 
         // Uses the first rear-facing camera; if none is found, the texture keeps the default
         // device.
@@ -26,5 +28,11 @@ public class ARDev : MonoBehaviour {
     private void Update()
     {
 
+    }
+
+    // The camera keeps running after the scene is gone unless it is stopped.
+    private void OnDestroy()
+    {
+        mCamTex.Stop();
     }
 }

@@ -8,21 +8,27 @@ public class BackgroundImage : BaseLogic {
 
     private Image Myimage;
     public int id;
+    private Coroutine loading;
 
     private void Start() {
     }
 
     public void LoadImg(string address) {
         
+        // A load still running would put its older picture over this one.
+        if (loading != null) {
+            StopCoroutine(loading);
+        }
 
         // Preloaded sprites are matched by the exact address string and skip the download.
         if (str2sprite.ContainsKey(address)) {
             Myimage = transform.GetComponent<Image>();
             Myimage.sprite = str2sprite[address];
+            Myimage.enabled = true;
                 return; }
 
         url = address;
-        StartCoroutine(Load());
+        loading = StartCoroutine(Load());
     }
 
     public void LoadlocalImg(string address) {
@@ -39,7 +45,7 @@ public class BackgroundImage : BaseLogic {
         string ImageUrl = address.Replace("https://", "");
         ImageUrl = ImageUrl.Replace("http://", "");
         string[] split = ImageUrl.Split('/');
-        ImageUrl = ImageUrl.Replace(split[0], "");
+        ImageUrl = ImageUrl.Substring(split[0].Length);
         return "file://" + BaseLogic.LocalResource + ImageUrl;
     }
 
@@ -86,8 +92,11 @@ public class BackgroundImage : BaseLogic {
                     Myimage.enabled = true;
                     Resources.UnloadUnusedAssets();
                 }
+                www6.Dispose();
             }
+            www7.Dispose();
         }
+        www.Dispose();
     }
 
     Dictionary<string, Sprite> str2sprite = new Dictionary<string, Sprite>();
@@ -121,7 +130,9 @@ public class BackgroundImage : BaseLogic {
                     str2sprite[url] = sprite;
                     Resources.UnloadUnusedAssets();
                 }
+                www7.Dispose();
             }
+            www.Dispose();
         }
     }
 

@@ -49,9 +49,7 @@ public class BaseLogic : MonoBehaviour {
         string tt = address.Replace("https://", "");
         tt = tt.Replace("http://", "");
         var tts = tt.Split ('/');
-        // Replace removes every occurrence of the host text, not only the leading one, so a path
-        // segment equal to the host is also removed.
-        tt = tt.Replace (tts[0], "");
+        tt = tt.Substring (tts[0].Length);
         // A null LocalResource concatenates as empty, so the check then uses the bare path that
         // starts with '/'.
         localttt = localttt + LocalResource + tt;

@@ -95,9 +95,7 @@ public class ChooseObject : MonoBehaviour
 		localpath = localpath.Replace("https://","");
 		localpath = localpath.Replace("http://","");
 		string[] url_list = localpath.Split('/');
-		// Replace removes every occurrence of the host text, not only the leading one, so a path
-		// segment that repeats the host name is removed as well.
-		localpath = localpath.Replace(url_list[0],"");
+		localpath = localpath.Substring(url_list[0].Length);
 		localpath = GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource()+localpath;
 		if(System.IO.File.Exists(localpath))
 		{
@@ -186,7 +184,7 @@ public class ChooseObject : MonoBehaviour
 		localpath = localpath.Replace("https://","");
 		localpath = localpath.Replace("http://","");
 		string[] url_list = localpath.Split('/');
-		localpath = localpath.Replace(url_list[0],"");
+		localpath = localpath.Substring(url_list[0].Length);
 		return "file://"+GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource()+localpath;
 	}
 
@@ -209,7 +207,9 @@ public class ChooseObject : MonoBehaviour
 		{
 			// A new texture of the same size and format is filled from the download without
 			// mipmaps, so it is used at full resolution.
-			Texture2D texture2D = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
+			Texture2D loaded = www.texture;
+			Texture2D texture2D = new Texture2D(loaded.width, loaded.height, loaded.format, false);
+			Destroy(loaded);
 			texture2D.filterMode = FilterMode.Point; //不经过滤，提高画质，避免模糊
 			www.LoadImageIntoTexture(texture2D);
 
@@ -232,7 +232,9 @@ public class ChooseObject : MonoBehaviour
 			yield return www1;
 			if (null != www1 && string.IsNullOrEmpty(www1.error) && www1.bytes.Length > 0)
 			{
-				Texture2D texture2D = new Texture2D(www1.texture.width, www1.texture.height, www1.texture.format, false);
+				Texture2D loaded = www1.texture;
+				Texture2D texture2D = new Texture2D(loaded.width, loaded.height, loaded.format, false);
+				Destroy(loaded);
 				texture2D.filterMode = FilterMode.Point; //不经过滤，提高画质，避免模糊
 				www1.LoadImageIntoTexture(texture2D);
 
@@ -256,7 +258,9 @@ public class ChooseObject : MonoBehaviour
 				//是否有任何的錯誤
 				if (null != www2 && string.IsNullOrEmpty(www2.error) && www2.bytes.Length > 0)
 				{
-					Texture2D texture2D = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
+					Texture2D loaded = www2.texture;
+					Texture2D texture2D = new Texture2D(loaded.width, loaded.height, loaded.format, false);
+					Destroy(loaded);
 					texture2D.filterMode = FilterMode.Point; //不经过滤，提高画质，避免模糊
 					www2.LoadImageIntoTexture(texture2D);
 
@@ -275,8 +279,11 @@ public class ChooseObject : MonoBehaviour
 						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = (float)(w*0.7f);
 					}
 				}
+				www2.Dispose();
 			}
+			www1.Dispose();
 		}
+		www.Dispose();
 	}
 	private void Update()
 	{
@@ -334,7 +341,7 @@ public class ChooseObject : MonoBehaviour
 		// The screenshot actions are checked before findtype, so they work on any element type.
 		if(action.CompareTo("doprintscreen")==0)
 		{
-			printscreen();
+			StartCoroutine(printscreen());
 			return;
 		}
 		if(action.CompareTo("printscreen")==0)
@@ -724,7 +731,7 @@ public class ChooseObject : MonoBehaviour
 		{
 			// The full-screen picture itself never takes a snapshot.
 			if(id!=9999)
-				screenshot();
+				StartCoroutine(screenshot());
 			return;
 		}
 		if(action.CompareTo("done")==0)
@@ -829,14 +836,15 @@ public class ChooseObject : MonoBehaviour
 		script.doInternalOperate("doRight", json);
 	}
 	/// <summary>
-	/// The result of addElementCover is taken before the one-second wait, so that frame finishes
-	/// drawing before capture. Each selectpoint with action "cover" sends its own doSnapshot.
+	/// The result of addElementCover is taken before the one-second wait, and the screen is read
+	/// once that frame has been drawn. Each selectpoint with action "cover" sends its own doSnapshot.
 	/// </summary>
 	IEnumerator coverscreenshot()
 	{
  		bool result = GameObject.Find("GameLogic").GetComponent<GameLogic>().addElementCover();
 		//screenshot,send photo
  		yield return new WaitForSeconds(1);
+ 		yield return new WaitForEndOfFrame();
  		if(result)
  		{
  			for(int i = 0 ;i<GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint.Length;i++)
@@ -848,9 +856,9 @@ public class ChooseObject : MonoBehaviour
 					float top = (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].top*canvas2.sizeDelta.y;
 					float width = (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].width*canvas2.sizeDelta.x;
 					float height = (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].height*canvas2.sizeDelta.y;
-					// Select points give centre and size as fractions of the canvas. The rect is
-					// moved to the top-left corner before capture.
-					string base64 = CaptureScreenshot2(new Rect(left - width/2,top - height /2, (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].width*canvas2.sizeDelta.x, (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].height*canvas2.sizeDelta.y));
+					// Select points give centre and size as fractions of the canvas, top from the top.
+					// The rect starts at the bottom-left corner, y from the bottom as ReadPixels reads.
+					string base64 = CaptureScreenshot2(new Rect(left - width/2,canvas2.sizeDelta.y - top - height /2, (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].width*canvas2.sizeDelta.x, (float)GameObject.Find("GameLogic").GetComponent<GameLogic>().neweleInfo.answer.selectpoint[i].height*canvas2.sizeDelta.y));
 					AIInterface script = new AIInterface();
 					string json = "{\"transitions\":\"" ;
 					json+=answerinfo.righturl;
@@ -882,8 +890,9 @@ public class ChooseObject : MonoBehaviour
 					script.doInternalOperate("doRight", json);
  		}
 	}
-	void printscreen(){
+	IEnumerator printscreen(){
 		SoundPlayer.Play("shortright");
+		yield return new WaitForEndOfFrame();
 		float left = 0;
 		float top = 0;
 		GameObject canvas = GameObject.Find("Canvas");
@@ -908,8 +917,9 @@ public class ChooseObject : MonoBehaviour
 	/// Uses the area recorded when the full-screen picture loaded. If width or height is still
 	/// zero, it captures the whole canvas.
 	/// </summary>
-	void screenshot(){
+	IEnumerator screenshot(){
 		SoundPlayer.Play("shortright");
+		yield return new WaitForEndOfFrame();
 		float left = GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X;
 		float top = GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_Y;
 		float width = GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width;
@@ -937,15 +947,16 @@ public class ChooseObject : MonoBehaviour
 		script.doInternalOperate("doSnapshot", json);
 	}
 	/// <summary>
-	/// ReadPixels reads from the currently active render target at screen-pixel coordinates. Canvas
-	/// size is only used as the rectangle, so the two must match. Width and height are truncated to
-	/// int.
+	/// ReadPixels reads from the currently active render target at screen-pixel coordinates, so
+	/// callers wait for the end of the frame. Canvas size is only used as the rectangle, so the two
+	/// must match. Width and height are truncated to int.
 	/// </summary>
 	public string CaptureScreenshot2(Rect rect) {
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(rect, 0, 0);
         screenShot.Apply();
         var bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         return Convert.ToBase64String (bytes);
     }
 	/// <summary>
@@ -1034,7 +1045,7 @@ public class ChooseObject : MonoBehaviour
 			pic_mat.renderQueue = 3001;
 			png.GetComponent<Image>().material = pic_mat;
 		}
-		if(png.activeInHierarchy)
+		if(back_png.activeInHierarchy)
 		{
 			Material pic_mat = new Material(back_png.GetComponent<Image>().material);
 			pic_mat.renderQueue = 3001;

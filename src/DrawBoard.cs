@@ -79,7 +79,7 @@ public class DrawBoard : MonoBehaviour
         }
 
         if(isExist == 0) {
-          doScreenshot();
+          StartCoroutine(doScreenshot());
         }
 
     }
@@ -228,16 +228,16 @@ public class DrawBoard : MonoBehaviour
 				else if (drawTpye == 3) {//配对，根据需要在两个地方返回答案或者只有一个地方返回答案
 					if (obj.id == ids [i] || ids[i] == -1) {
 						// drawIds records each distinct element placed correctly. The answer is
-						// reported once the number of distinct placed elements equals ids.Count,
-						// so dropping the same element twice does not count twice.
+						// reported by the drop that brings the distinct placed elements to
+						// ids.Count, so dropping the same element again does not count or answer.
 						if(!drawIds.Contains(obj.id)) {
 						   drawIds.Add(obj.id);
-						}
 						// With duplicate values in ids, drawIds can never reach ids.Count, and
 						// doright would not start from here.
 						if(drawIds.Count == ids.Count) {
 						     StartCoroutine(doright());
                         }
+						}
 				        moveresult_list [i].Show ();
 						if (moveresult_list [i].sound != null) {
 							SoundPlayer.Play (moveresult_list [i].sound);
@@ -250,10 +250,10 @@ public class DrawBoard : MonoBehaviour
 					if (obj.id == ids [i] || ids[i] == -1) {
 						if(!drawIds.Contains(obj.id)) {
 						   drawIds.Add(obj.id);
-						}
 						if(drawIds.Count == ids.Count) {
 						     StartCoroutine(doright());
                         }
+						}
 				        moveresult_list [i].Show ();
 						if (moveresult_list [i].sound != null) {
 							SoundPlayer.Play (moveresult_list [i].sound);
@@ -342,12 +342,13 @@ public class DrawBoard : MonoBehaviour
     }
 
     // 执行截屏
-    public void doScreenshot() {
+    public IEnumerator doScreenshot() {
 
       // Without a first polygon there is no region to capture and nothing is sent.
       if(vertexs_list.Count == 0) {
-        return;
+        yield break;
       }
+      yield return new WaitForEndOfFrame();
 
       int vertex_num = vertexs_list[0].Count;
       // The min start of 10000 assumes all pixel coordinates stay below that value. With no
@@ -405,8 +406,7 @@ public class DrawBoard : MonoBehaviour
       string tempAddress = address.Replace("https://","");
       tempAddress = tempAddress.Replace("http://","");
      string[] arrStr = tempAddress.Split(new char[] { '/' });
-     // Replace removes every occurrence of the host text, not only the leading one.
-     tempAddress = tempAddress.Replace(arrStr[0],"");
+     tempAddress = tempAddress.Substring(arrStr[0].Length);
 	 tempAddress = GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource()+tempAddress;
 	 if(System.IO.File.Exists(tempAddress)){
 		 Debug.Log("ReplacelocalImg2ReplacelocalImg2ReplacelocalImg2");
@@ -423,8 +423,8 @@ public class DrawBoard : MonoBehaviour
     /// <param name="rect"> 要截图的区域</param>
     public string CaptureScreenshot2(Rect rect)
     {
-        // ReadPixels reads from the active render target, so this needs to run once the frame is
-        // rendered. Width and height are cut down to whole pixels.
+        // ReadPixels reads from the active render target, so callers wait for the end of the
+        // frame. Width and height are cut down to whole pixels.
         Texture2D t = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);  //创建纹理 
         t.ReadPixels(rect, 0, 0);  //读取像素 
         t.Apply();
@@ -438,9 +438,10 @@ public class DrawBoard : MonoBehaviour
 	// 返回结果
     private IEnumerator dodelayprintscreen() {
 		Debug.Log("doright ");
-				// The short wait lets the current frame finish drawing before the capture.
+				// A short wait, then the capture at the end of a frame, once it is drawn.
 				yield return new WaitForSeconds(0.5f);
         if(haveprintscreen == 1 && printscreen.elementid != 0) {
+			yield return new WaitForEndOfFrame();
 			        
          List<List<Vector2>> temp_vertex_lists = new List<List<Vector2>>();
          List<Vector2> temp_vertex_list = new List<Vector2>();
@@ -448,8 +449,8 @@ public class DrawBoard : MonoBehaviour
         {
           // Print-screen points are fractions of the board size, measured from the centre.
           // Example: x = 0.75 on an 800-wide board gives 800 * 0.25 = 200.
-          float posx = screen_width * (System.Convert.ToSingle(printscreen.point[iCount].x) - 0.5f);
-          float posy = screen_height * (System.Convert.ToSingle(printscreen.point[iCount].y) - 0.5f);
+          float posx = screen_width * (System.Convert.ToSingle(printscreen.point[iCount].x, System.Globalization.CultureInfo.InvariantCulture) - 0.5f);
+          float posy = screen_height * (System.Convert.ToSingle(printscreen.point[iCount].y, System.Globalization.CultureInfo.InvariantCulture) - 0.5f);
           Vector2 vec = new Vector2(posx, posy);
           temp_vertex_list.Add(vec);
         }
@@ -561,13 +562,14 @@ public class DrawBoard : MonoBehaviour
 
 
         if(haveprintscreen == 1 && printscreen.elementid != 0) {
+			yield return new WaitForEndOfFrame();
 			        
          List<List<Vector2>> temp_vertex_lists = new List<List<Vector2>>();
          List<Vector2> temp_vertex_list = new List<Vector2>();
         for (int iCount = 0; iCount < printscreen.point.Length; iCount++)
         {
-          float posx = screen_width * (System.Convert.ToSingle(printscreen.point[iCount].x) - 0.5f);
-          float posy = screen_height * (System.Convert.ToSingle(printscreen.point[iCount].y) - 0.5f);
+          float posx = screen_width * (System.Convert.ToSingle(printscreen.point[iCount].x, System.Globalization.CultureInfo.InvariantCulture) - 0.5f);
+          float posy = screen_height * (System.Convert.ToSingle(printscreen.point[iCount].y, System.Globalization.CultureInfo.InvariantCulture) - 0.5f);
           Vector2 vec = new Vector2(posx, posy);
           temp_vertex_list.Add(vec);
         }
@@ -674,11 +676,11 @@ public class DrawBoard : MonoBehaviour
 		      }
           if(!drawIds.Contains(obj.id)) {
 				     drawIds.Add(obj.id);
-          }
           // Completion compares distinct pressed ids to ids.Count, and ids must already be set by
-          // SetMoveResultInfo.
+          // SetMoveResultInfo; pressing an element again does not answer again.
           if(drawIds.Count == ids.Count) {
 					    StartCoroutine(doright());
+          }
           }
           }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.UI;
@@ -98,10 +99,15 @@ public class DrawlineLogic : BaseLogic {
         str += @""",""data"":";
         str += data;
         str += @"}";
-        // Calls doOperate on the current Android activity through UnityPlayer.
+        // Calls doOperate on the current Android activity through UnityPlayer, or the native
+        // doOperate on iOS.
+#if UNITY_ANDROID
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         jo.Call("doOperate", str);
+#elif UNITY_IOS
+        doOperate(str);
+#endif
     }
 	private int type;
 
@@ -134,8 +140,8 @@ public class DrawlineLogic : BaseLogic {
                 for (int j = 0; j < pointInfo.point.Length; j++)
                 {
                     // Points are fractions of the canvas: x 0.5 on a 1080 wide canvas gives 540.
-                    float x = screen_width * Convert.ToSingle(pointInfo.point[j].x);
-                    float y = screen_height * Convert.ToSingle(pointInfo.point[j].y);
+                    float x = screen_width * Convert.ToSingle(pointInfo.point[j].x, CultureInfo.InvariantCulture);
+                    float y = screen_height * Convert.ToSingle(pointInfo.point[j].y, CultureInfo.InvariantCulture);
                     target_points.Add(new Vector3(x, y, 0));
                     target_points2.Insert(0, new Vector3(x, y, 0));//顺序颠倒，用于判画线是逆向的情况
                 }
@@ -212,6 +218,7 @@ public class DrawlineLogic : BaseLogic {
 		tex.ReadPixels(rect, 0, 0);
 		tex.Apply();//重新应用
 		byte[] bytes = tex.EncodeToPNG();//转换为PNG格式
+		Destroy(tex);
 
 		return Convert.ToBase64String(bytes);
 	}
@@ -322,10 +329,10 @@ public class DrawlineLogic : BaseLogic {
 	/// </summary>
 	public void InitdrawbackgroundElement(ElementInfo elementInfo)
 	{
-		// Instantiates a DrawlinePanel from Resources before looking it up by name, so the clone
-		// must be found by that name.
-		UnityEngine.Object.Instantiate((GameObject)Resources.Load("DrawlinePanel"));
-		panel = GameObject.Find("DrawlinePanel").GetComponent<DrawlinePanel>();
+		// Draws on a new DrawlinePanel from Resources, placed on the Canvas.
+		GameObject panelObject = UnityEngine.Object.Instantiate((GameObject)Resources.Load("DrawlinePanel"));
+		panelObject.transform.SetParent(GameObject.Find("Canvas").transform);
+		panel = panelObject.GetComponent<DrawlinePanel>();
 		panel.ClearDraw();
 		panel.setMultiDraw(true);
 		panel.StartDraw("#9fced3");
@@ -382,8 +389,9 @@ public class DrawlineLogic : BaseLogic {
         {
             elementquestions.Clear();
         }
-        UnityEngine.Object.Instantiate((GameObject)Resources.Load("DrawlinePanel"));
-        panel = GameObject.Find("DrawlinePanel").GetComponent<DrawlinePanel>();
+        GameObject panelObject = UnityEngine.Object.Instantiate((GameObject)Resources.Load("DrawlinePanel"));
+        panelObject.transform.SetParent(GameObject.Find("Canvas").transform);
+        panel = panelObject.GetComponent<DrawlinePanel>();
 	    panel.ClearDraw();
 
         panel.setMultiDraw(false);
@@ -566,7 +574,7 @@ public class DrawlineLogic : BaseLogic {
         for (int i = 0; i < eleInfo.answer.points.Length; i++)
         {
             PointInfo pointInfo = eleInfo.answer.points[i];
-            if (backgroundelementID == pointInfo.elementid && pointInfo.action != "drawline")
+            if (backgroundelementID == pointInfo.elementid && pointInfo.action != "drawline" && pointInfo.action != "")
             {
                 panel.ClearDraw();
                 SetBackground(pointInfo.action);
@@ -575,6 +583,8 @@ public class DrawlineLogic : BaseLogic {
             }
         }
         yield return new WaitForSeconds(threshold);
+        // The last step reads the screen for its snapshot, which needs the frame drawn.
+        yield return new WaitForEndOfFrame();
         InitDrawingLine();
     }
 

@@ -160,6 +160,8 @@ public class DrawlinePanel : MonoBehaviour {
         lr.SetColors(lineColor, lineColor);
         lr.SetWidth(0.1f, 0.1f);
         screen_positions = new List<Vector3>();
+        LengthOfLineRenderer = 0;
+        index = 0;
         Debug.Log("StartDraw2");
     }
 
@@ -237,14 +239,16 @@ public class DrawlinePanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Destroyed objects stay in child_lines, so its Count keeps growing across clears.
+    /// Destroys every line with its material and empties child_lines.
     /// </summary>
     public void ClearDraw()
     {
         for (int i = 0; i < child_lines.Count; i++)
         {
+            Destroy(child_lines[i].GetComponent<LineRenderer>().material);
             DestroyImmediate(child_lines[i]);
         }
+        child_lines.Clear();
         drawing = false;
         index = 0;
         LengthOfLineRenderer = 0;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -203,7 +204,7 @@ public class GameLogic : BaseLogic
             List<Vector2> polygon = new List<Vector2>();
             foreach (PointXY xy in point.point)
             {
-                polygon.Add(new Vector2(size.x * (Convert.ToSingle(xy.x) - 0.5f), size.y * (Convert.ToSingle(xy.y) - 0.5f)));
+                polygon.Add(new Vector2(size.x * (Convert.ToSingle(xy.x, CultureInfo.InvariantCulture) - 0.5f), size.y * (Convert.ToSingle(xy.y, CultureInfo.InvariantCulture) - 0.5f)));
             }
             ids.Add(point.elementid);
             vertexs.Add(polygon);

@@ -102,7 +102,7 @@ public class MoveResultElement : MonoBehaviour
         {
             '/'
         });
-        text = text.Replace(array[0], "");
+        text = text.Substring(array[0].Length);
         return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
     }
 
@@ -151,11 +151,11 @@ public class MoveResultElement : MonoBehaviour
                 // Renders through the effect into a pooled temporary target and reads it back with
                 // ReadPixels. The previous active target is restored and the temporary released,
                 // because temporaries are shared.
-                RenderTexture temporary = RenderTexture.GetTemporary(www.texture.width, www.texture.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                RenderTexture temporary = RenderTexture.GetTemporary(texture2D.width, texture2D.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
                 RenderTexture active = RenderTexture.active;
                 // The effect always runs with hueShift 0; the string only selects this path.
                 this.imageEffect.hueShift = 0f;
-                this.imageEffect.renderImage(www.texture, temporary);
+                this.imageEffect.renderImage(texture2D, temporary);
                 // Waits for the end of the frame before ReadPixels reads the rendered target.
                 yield return this.frameEnd;
                 RenderTexture.active = temporary;
@@ -165,10 +165,13 @@ public class MoveResultElement : MonoBehaviour
                 this.Myimage.sprite = Sprite.Create(texture2D2, new Rect(0f, 0f, (float)texture2D2.width, (float)texture2D2.height), new Vector2(0.5f, 0.5f));
                 RenderTexture.active = active;
                 RenderTexture.ReleaseTemporary(temporary);
+                UnityEngine.Object.Destroy(texture2D);
+                www.Dispose();
             }
         }
         else
         {
+            www.Dispose();
             WWW www2 = new WWW(this.url);
             yield return www2;
             if (www2 != null && string.IsNullOrEmpty(www2.error))
@@ -202,10 +205,10 @@ public class MoveResultElement : MonoBehaviour
                 else
                 {
                     Texture2D texture2D5 = www2.texture;
-                    RenderTexture temporary2 = RenderTexture.GetTemporary(www2.texture.width, www2.texture.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                    RenderTexture temporary2 = RenderTexture.GetTemporary(texture2D5.width, texture2D5.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
                     RenderTexture active2 = RenderTexture.active;
                     this.imageEffect.hueShift = 0f;
-                    this.imageEffect.renderImage(www2.texture, temporary2);
+                    this.imageEffect.renderImage(texture2D5, temporary2);
                     yield return this.frameEnd;
                     RenderTexture.active = temporary2;
                     Texture2D texture2D6 = new Texture2D(texture2D5.width, texture2D5.height, TextureFormat.RGBA32, false);
@@ -214,6 +217,8 @@ public class MoveResultElement : MonoBehaviour
                     this.Myimage.sprite = Sprite.Create(texture2D6, new Rect(0f, 0f, (float)texture2D6.width, (float)texture2D6.height), new Vector2(0.5f, 0.5f));
                     RenderTexture.active = active2;
                     RenderTexture.ReleaseTemporary(temporary2);
+                    UnityEngine.Object.Destroy(texture2D5);
+                    www2.Dispose();
                 }
             }
         }

@@ -67,10 +67,13 @@ public class ScaleByTwoFinger : MonoBehaviour
             _lastDistance = _twoTouchDistance;
         }
 
-        // Spreading the fingers by 80 px at speed 1 adds 0.1 to the scale, kept within 1 to 5 by
-        // default. Only x is read, so the scale stays uniform.
-        float fTempScale = Mathf.Clamp(transform.localScale.x + (_twoTouchDistance - _lastDistance) / _defaultSpeed * _speed, _minValue, _maxValue);
-        transform.localScale = new Vector3(fTempScale, fTempScale, fTempScale);
+        // Spreading the fingers by 80 px at speed 1 adds 0.1 to each target's scale, kept within 1
+        // to 5 by default. Only x is read, so the scale stays uniform.
+        foreach (Transform target in _targets)
+        {
+            float fTempScale = Mathf.Clamp(target.localScale.x + (_twoTouchDistance - _lastDistance) / _defaultSpeed * _speed, _minValue, _maxValue);
+            target.localScale = new Vector3(fTempScale, fTempScale, fTempScale);
+        }
         _lastDistance = _twoTouchDistance;
     }
 

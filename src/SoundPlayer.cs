@@ -163,7 +163,7 @@ public class SoundPlayer : MonoBehaviour
         {
             '/'
         });
-        text = text.Replace(array[0], "");
+        text = text.Substring(array[0].Length);
         text = GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + text;
         if (File.Exists(text))
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using LitJson;
 using UnityEngine;
@@ -69,13 +70,17 @@ public class SplitLogic : BaseLogic
         str += "\",\"data\":";
         str += data;
         str += "}";
-        // Calls doOperate(String) on the current Android activity.
+        // Calls doOperate(String) on the current Android activity, or the native doOperate on iOS.
+#if UNITY_ANDROID
         AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
         androidJavaObject.Call("doOperate", new object[]
         {
             str
         });
+#elif UNITY_IOS
+        doOperate(str);
+#endif
     }
 
     /// <summary>
@@ -148,7 +153,7 @@ public class SplitLogic : BaseLogic
                 WebPic component = gameObject2.GetComponent<WebPic>();
                 component.LoadImage("https://static.courseware.example/ai_courseware/lesson1/clearback.png", 0.5f, 0.5f, 0.2f, 0.2f, true, true);
                 // Example: point (0.5, 0.8) on a 1920x1080 canvas becomes (960, 864).
-                fruit.InitFruitInfo(1, new Vector2(Convert.ToSingle(pointInfo.point[0].x) * this.screen_width, Convert.ToSingle(pointInfo.point[0].y) * this.screen_height), new Vector2(Convert.ToSingle(pointInfo.point[1].x) * this.screen_width, Convert.ToSingle(pointInfo.point[1].y) * this.screen_height));
+                fruit.InitFruitInfo(1, new Vector2(Convert.ToSingle(pointInfo.point[0].x, CultureInfo.InvariantCulture) * this.screen_width, Convert.ToSingle(pointInfo.point[0].y, CultureInfo.InvariantCulture) * this.screen_height), new Vector2(Convert.ToSingle(pointInfo.point[1].x, CultureInfo.InvariantCulture) * this.screen_width, Convert.ToSingle(pointInfo.point[1].y, CultureInfo.InvariantCulture) * this.screen_height));
                 this.fruits.Add(fruit);
             }
         }
@@ -250,6 +255,8 @@ public class SplitLogic : BaseLogic
             {
                 Debug.Log("fruit has been slided");
                 SoundPlayer.Play("shortright");
+                // The round's fruits are cut once; the next round brings its own.
+                this.fruits.Clear();
                 base.StartCoroutine(this.DragIntersect());
                 // Only the first intersecting fruit reacts per drag event.
                 break;

@@ -71,8 +71,11 @@ public class WebImage : MonoBehaviour
                     this.ready = true;
                     Resources.UnloadUnusedAssets();
                 }
+                www3.Dispose();
             }
+            www2.Dispose();
         }
+        www.Dispose();
         yield break;
     }
 
@@ -88,7 +91,7 @@ public class WebImage : MonoBehaviour
         {
             '/'
         });
-        text = text.Replace(array[0], "");
+        text = text.Substring(array[0].Length);
         return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
     }
 

@@ -82,9 +82,7 @@ public class WebPic : MonoBehaviour
         string val = address.Replace("https://", "");
         val = val.Replace("http://", "");
         string[] sArray2 = val.Split('/');
-        // Replace removes every occurrence of the host text, not just the leading one, so a path
-        // segment equal to the host would also be removed.
-        val = val.Replace(sArray2[0], "");
+        val = val.Substring(sArray2[0].Length);
         return GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + val;
     }
     public string ReplacelocalImg(string address)
@@ -92,7 +90,7 @@ public class WebPic : MonoBehaviour
         string val = address.Replace("https://", "");
         val = val.Replace("http://", "");
         string[] sArray2 = val.Split('/');
-        val = val.Replace(sArray2[0], "");
+        val = val.Substring(sArray2[0].Length);
         return "file://" + GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + val;
     }
 
@@ -227,6 +225,7 @@ public class WebPic : MonoBehaviour
             else
             {
                 {
+                    www.Dispose();
                     www = new WWW(url);
                     yield return www;
 
@@ -249,6 +248,7 @@ public class WebPic : MonoBehaviour
                     {
                        
 
+                        www.Dispose();
                         www = new WWW(url);
                         yield return www;
 
@@ -370,6 +370,7 @@ public class WebPic : MonoBehaviour
             else
             {
                 {
+                    www.Dispose();
                     www = new WWW(url);
                     yield return www;
 

@@ -163,6 +163,8 @@ namespace UnityEngine
             c.Step();
             return c;
         }
+
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
     }
 
     /// <summary>Positions are relative to the parent's centre and add up the parent chain.</summary>
@@ -349,6 +351,8 @@ namespace UnityEngine
         internal static List<Coroutine> routines = new List<Coroutine>();
         internal static List<Object> destroyQueue = new List<Object>();
         internal static string sceneToLoad;
+        /// <summary>True while the frame's WaitForEndOfFrame routines run, when the screen may be read.</summary>
+        internal static bool frameEnd;
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
         public static void Reset()
@@ -396,7 +400,9 @@ namespace UnityEngine
                 }
             }
             RunRoutines(false);
+            frameEnd = true;
             RunRoutines(true);
+            frameEnd = false;
             foreach (Object o in destroyQueue.ToArray())
             {
                 DestroyNow(o);
@@ -419,7 +425,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in routines.ToArray())
             {
-                if (c.owner.destroyed || (c.owner.gameObject != null && !c.owner.gameObject.activeInHierarchy))
+                if (c.done || c.owner.destroyed || (c.owner.gameObject != null && !c.owner.gameObject.activeInHierarchy))
                 {
                     c.done = true;
                 }
@@ -531,11 +537,15 @@ namespace UnityEngine
             go.transform.parent = null;
             foreach (Component c in go.components)
             {
-                c.destroyed = true;
                 if (c is MonoBehaviour b)
                 {
+                    if (b.awoken)
+                    {
+                        Call(b, "OnDestroy");
+                    }
                     behaviours.Remove(b);
                 }
+                c.destroyed = true;
             }
             go.destroyed = true;
             objects.Remove(go);

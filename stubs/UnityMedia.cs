@@ -129,7 +129,14 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
-        public void ReadPixels(Rect source, int destX, int destY) { }
+        /// <summary>Reading the screen outside the frame's end gives Unity's error; there are no pixels to read.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            if (RenderTexture.active == null && !PlayerLoop.frameEnd)
+            {
+                Debug.LogError("ReadPixels was called to read pixels from system frame buffer, while not inside drawing frame.");
+            }
+        }
 
         public void Apply() { }
 
@@ -216,6 +223,7 @@ namespace UnityEngine
         public string deviceName = "";
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 
     public static class Graphics

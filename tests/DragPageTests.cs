@@ -101,7 +101,7 @@ public class DragPageTests : HostTest
     [InlineData("move", 6)]
     public void PairingAnswersOnceEveryTargetHasItsElement(string type, int drawtype)
     {
-        DragPage(type, drawtype, Target(1, 0.6, 0.3) + "," + Target(2, 0.6, 0.7), Piece(1, 0.2, 0.3) + "," + Piece(2, 0.2, 0.7));
+        DragPage(type, drawtype, Target(1, 0.6, 0.3) + "," + Target(2, 0.6, 0.7), Piece(1, 0.2, 0.3) + "," + Piece(2, 0.2, 0.7) + "," + Piece(1, 0.4, 0.5));
         Drag(0.2, 0.3, 0.6, 0.3);
         Run("wait 0.2");
         Assert.True(Shown(1));
@@ -110,6 +110,10 @@ public class DragPageTests : HostTest
         Drag(0.2, 0.7, 0.6, 0.7);
         Run("wait 0.2");
         Assert.True(Shown(2));
+        Assert.Single(Sent("doRight"));
+
+        Drag(0.4, 0.5, 0.6, 0.3);
+        Run("wait 0.2");
         Assert.Single(Sent("doRight"));
     }
 
@@ -154,6 +158,7 @@ public class DragPageTests : HostTest
         Assert.Equal(new[] { 960, 540 }, SnapshotSize(Assert.Single(Sent("doSnapshot"))));
         Assert.Empty(Sent("doRight"));
         Assert.Empty(Sent("doWrong"));
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -185,6 +190,10 @@ public class DragPageTests : HostTest
         Assert.True(Shown(1));
         Assert.Equal(new[] { "sound tips", "sound right" }, Lines.Where(l => l.StartsWith("sound ")));
         Assert.Single(Sent("doRight"));
+
+        Tap(0.2, 0.3);
+        Run("wait 0.2");
+        Assert.Single(Sent("doRight"));
     }
 
     [Fact]
@@ -204,6 +213,7 @@ public class DragPageTests : HostTest
         Assert.Equal(2, Sent("doSnapshot").Count);
         Assert.Equal(new[] { 480, 540 }, SnapshotSize(Sent("doSnapshot")[1]));
         Assert.Empty(Sent("doRight"));
+        Assert.Empty(Errors);
     }
 
     [Fact]

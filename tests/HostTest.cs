@@ -20,7 +20,10 @@ public abstract class HostTest : IDisposable
     protected readonly string folder = Directory.CreateTempSubdirectory().FullName;
     protected readonly Host host;
     readonly StringWriter output = new StringWriter();
+    readonly StringWriter log = new StringWriter();
     readonly TextWriter console = Console.Out;
+    readonly TextWriter errorConsole = Console.Error;
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     protected HostTest()
     {
@@ -29,12 +32,15 @@ public abstract class HostTest : IDisposable
         BaseLogic.choosescripts = null;
         DrawlineLogic.choosesselect = null;
         Console.SetOut(output);
+        Console.SetError(log);
         host = new Host();
     }
 
     public void Dispose()
     {
         Console.SetOut(console);
+        Console.SetError(errorConsole);
+        CultureInfo.CurrentCulture = culture;
         Directory.Delete(folder, true);
     }
 
@@ -89,6 +95,12 @@ public abstract class HostTest : IDisposable
     protected List<string> Lines
     {
         get { return output.ToString().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l != "").ToList(); }
+    }
+
+    /// <summary>The errors that the engine and the player log.</summary>
+    protected List<string> Errors
+    {
+        get { return log.ToString().Split('\n').Where(l => l.StartsWith("error: ")).ToList(); }
     }
 
     /// <summary>The data of each doOperate of that kind, in order.</summary>

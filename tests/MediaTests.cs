@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using OldMoatGames;
 using UnityEngine;
@@ -10,14 +11,14 @@ using Xunit;
 public class MediaTests : HostTest
 {
     [Theory]
-    [InlineData("Drawline")]
-    [InlineData("Drawlineprintscreen")]
-    public void StrokesThroughEachStepFinishTheLine(string type)
+    [InlineData("Drawline", "drawline")]
+    [InlineData("Drawlineprintscreen", "")]
+    public void StrokesThroughEachStepFinishTheLine(string type, string lastAction)
     {
         string turn = Png("dl/turn.png", 150);
         Page("[{'type':'" + type + "','answer':{'righturl':'r.gif','points':["
             + "{'elementid':1,'action':'" + turn + "','drawresulturl':'" + Png("dl/1.png", 101) + "','point':[{'x':'0.2','y':'0.5'},{'x':'0.4','y':'0.5'}]},"
-            + "{'elementid':2,'action':'drawline','drawresulturl':'" + Png("dl/2.png", 102) + "','point':[{'x':'0.6','y':'0.25'},{'x':'0.8','y':'0.25'}]}]}}]");
+            + "{'elementid':2,'action':'" + lastAction + "','drawresulturl':'" + Png("dl/2.png", 102) + "','point':[{'x':'0.6','y':'0.25'},{'x':'0.8','y':'0.25'}]}]}}]");
 
         Drag(0.6, 0.75, 0.8, 0.75);
         Assert.Equal(0, Sounds("shortright"));
@@ -42,6 +43,18 @@ public class MediaTests : HostTest
             Assert.Equal(new[] { 1920, 1080 }, SnapshotSize(Assert.Single(Sent("doSnapshot"))));
             Assert.Empty(Sent("doRight"));
         }
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void StepPicturesShowWhenTheFirstStepHasNone()
+    {
+        Page("[{'type':'Drawline','answer':{'points':[{'elementid':1,'action':'" + Png("dl/turn.png", 150) + "','point':[{'x':'0.2','y':'0.5'},{'x':'0.4','y':'0.5'}]},"
+            + "{'elementid':2,'drawresulturl':'" + Png("dl/2.png", 102) + "','point':[{'x':'0.6','y':'0.25'},{'x':'0.8','y':'0.25'}]}]}}]");
+        Drag(0.2, 0.5, 0.4, 0.5);
+        Run("wait 0.2");
+        Assert.True(GameObject.Find("BackgroundImg").GetComponent<Image>().enabled);
+        Assert.Equal(150, Background());
     }
 
     [Fact]
@@ -54,6 +67,11 @@ public class MediaTests : HostTest
             + "{'elementid':1,'action':'result','left':0.8,'top':0.2," + q + "},{'elementid':2,'action':'result','left':0.8,'top':0.4," + q + "},"
             + "{'action':'process','processid':'1','left':0.6,'top':0.6," + q + "},{'action':'process','processid':'2','left':0.8,'top':0.8," + q + "}]}]");
         Assert.Equal(new[] { false, false, false, false }, Shown());
+        Run("down " + At(0.6, 0.2));
+        Run("move " + At(0.6, 0.2));
+        Run("move " + At(0.7, 0.2));
+        Assert.Equal(new[] { 3 }, StrokePoints());
+        Run("up " + At(0.7, 0.2));
 
         Tap(0.2, 0.3);
         Tap(0.4, 0.7);
@@ -96,6 +114,7 @@ public class MediaTests : HostTest
     [Fact]
     public void CuttingEachRoundShowsItsFollowUpsThenFinishes()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Png("ai_courseware/lesson1/clearback.png");
         string cut1 = "{'x':'0.3','y':'0.4'},{'x':'0.3','y':'0.6'}", cut2 = "{'x':'0.7','y':'0.4'},{'x':'0.7','y':'0.6'}";
         Page("[{'type':'cutfruit','answer':{'righturl':'r.gif','points':[" + Cut(1, 101, cut1) + "," + Cut(10, 110, "") + ","
@@ -108,6 +127,7 @@ public class MediaTests : HostTest
         Assert.Equal(0, Sounds("shortright"));
         Assert.Equal(101, Background());
 
+        Drag(0.2, 0.5, 0.4, 0.5);
         Drag(0.2, 0.5, 0.4, 0.5);
         Assert.Equal(1, Sounds("shortright"));
         Assert.Equal(new[] { 101, 110, 200, 300, 102 }, Backgrounds(4.5));
@@ -146,6 +166,8 @@ public class MediaTests : HostTest
         Run("touch 1200 540");
         Run("touch 800 540");
         Assert.InRange(model.localEulerAngles.y, 88f, 93f);
+        Transform other = new GameObject("Other").transform;
+        model.GetComponent<ScaleByTwoFinger>().AddTarget(other);
         Run("touch 560 540 1360 540");
         Run("touch 160 540 1760 540");
         Assert.Equal(2f, model.localScale.x, 3);
@@ -158,6 +180,10 @@ public class MediaTests : HostTest
             Run("touch 0 540 1920 540");
         }
         Assert.Equal(new Vector3(5, 5, 5), model.localScale);
+        Assert.Equal(new Vector3(5, 5, 5), other.localScale);
+
+        Send("EnterSceneByStr", "[{\"type\":\"choose\"}]");
+        Assert.False(video.isPlaying);
     }
 
     [Fact]
@@ -279,10 +305,10 @@ public class MediaTests : HostTest
         return widths;
     }
 
-    /// <summary>The point count of each drawn line on the panel.</summary>
+    /// <summary>The point count of each drawn line on the panel, the page's own copy where it made one.</summary>
     static List<int> StrokePoints()
     {
-        Transform panel = GameObject.Find("DrawlinePanel").transform;
+        Transform panel = (GameObject.Find("DrawlinePanel(Clone)") ?? GameObject.Find("DrawlinePanel")).transform;
         return Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i).GetComponent<LineRenderer>().positionCount).Where(n => n > 0).ToList();
     }
 

@@ -40,7 +40,7 @@ public class TapPageTests : HostTest
         Page("[{'type':'camera','answer':{'name':'" + hint + "'},'questions':[" + Q(9999, 0.05, 0.05, "'image':'" + Server + "full.png'")
             + "," + Q(1, 0.1, 0.3, "'action':'tips'") + "," + Q(2, 0.3, 0.3, "'action':'backgroundtips'") + "," + Q(3, 0.5, 0.3, "'action':'camera'")
             + "," + Q(4, 0.7, 0.3, "'action':'save'") + "," + Q(10, 0.9, 0.3, "'action':'doright'") + "]},{'type':'end','questions':[" + Q(5, 0.3, 0.7, "'action':'snapshot'")
-            + "," + Q(6, 0.5, 0.7, "'action':'done'") + "]},{'type':'randomfindarea','questions':[" + Q(7, 0.7, 0.7) + "," + Q(8, 0.9, 0.7) + "]}]");
+            + "," + Q(6, 0.5, 0.7, "'action':'done'") + "," + Q(11, 0.1, 0.7, "'action':'doprintscreen'") + "]},{'type':'randomfindarea','questions':[" + Q(7, 0.7, 0.7) + "," + Q(8, 0.9, 0.7) + "]}]");
         Tap(0.5, 0.7);
         Tap(0.7, 0.7);
         Tap(0.5, 0.7);
@@ -49,13 +49,16 @@ public class TapPageTests : HostTest
             Tap(left, 0.3);
         }
         Tap(0.3, 0.7);
+        Tap(0.1, 0.7);
         Run("wait 0.1");
         Tap(0.9, 0.3);
 
-        Assert.Equal(new[] { "doWrong", "doRight", "doTips", "doPicture", "doUpload", "doSnapshot", "doRight" }, Operates());
+        Assert.Equal(new[] { "doWrong", "doRight", "doTips", "doPicture", "doUpload", "doSnapshot", "doSnapshot", "doRight" }, Operates());
         Assert.Equal(hint, (string)Sent("doTips")[0]["transitions"]);
         Assert.Equal(44, Top());
         Assert.Equal(new[] { 1344, 1080 }, SnapshotSize(Sent("doSnapshot")[0]));
+        Assert.Equal(new[] { 1920, 1080 }, SnapshotSize(Sent("doSnapshot")[1]));
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -214,6 +217,7 @@ public class TapPageTests : HostTest
         Run("wait 0.3");
         Assert.Equal(new[] { new[] { 960, 540 }, new[] { 480, 216 } }, Sent("doSnapshot").Select(SnapshotSize));
         Assert.Equal(new[] { "doWrong", "doWrong", "doRight", "doSnapshot", "doSnapshot" }, Operates());
+        Assert.Empty(Errors);
     }
 
     static string Q(int id, double left, double top, string more = "")
