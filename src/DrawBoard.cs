@@ -428,7 +428,9 @@ public class DrawBoard : MonoBehaviour
         Texture2D t = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);  //创建纹理 
         t.ReadPixels(rect, 0, 0);  //读取像素 
         t.Apply();
-        return System.Convert.ToBase64String(t.EncodeToPNG());  //图片数据           
+        byte[] bytes = t.EncodeToPNG();
+        Destroy(t);
+        return System.Convert.ToBase64String(bytes);  //图片数据           
     }
 
 
