@@ -71,30 +71,30 @@ public class BackgroundImage : BaseLogic {
         }
         else                                                                                  {
             Debug.Log("bbbbbbb2222222url::::: " + url);
-            WWW www7	= new WWW(url); //开始下载
+            WWW www2	= new WWW(url); //开始下载
             
-            yield return www7;
-            if (www7 != null && string.IsNullOrEmpty(www7.error) && www7.bytes.Length>0) {
-                Texture2D texture = www7.texture;
+            yield return www2;
+            if (www2 != null && string.IsNullOrEmpty(www2.error) && www2.bytes.Length>0) {
+                Texture2D texture = www2.texture;
                 Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 Myimage.sprite = sprite;
                 Myimage.enabled = true;
                 Resources.UnloadUnusedAssets();
             }
             else                                                                              {
-                WWW www6	= new WWW(url); //开始下载
+                WWW www3	= new WWW(url); //开始下载
                 
-                yield return www6;
-                if (www6 != null && string.IsNullOrEmpty(www6.error) && www6.bytes.Length>0) {
-                    Texture2D texture = www6.texture;
+                yield return www3;
+                if (www3 != null && string.IsNullOrEmpty(www3.error) && www3.bytes.Length>0) {
+                    Texture2D texture = www3.texture;
                     Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     Myimage.sprite = sprite;
                     Myimage.enabled = true;
                     Resources.UnloadUnusedAssets();
                 }
-                www6.Dispose();
+                www3.Dispose();
             }
-            www7.Dispose();
+            www2.Dispose();
         }
         www.Dispose();
     }
@@ -121,16 +121,16 @@ public class BackgroundImage : BaseLogic {
                 Resources.UnloadUnusedAssets();
             }
             else {
-                WWW www7	= new WWW(url); //开始下载
+                WWW www2	= new WWW(url); //开始下载
                 
-                yield return www7;
-                if (www7 != null && string.IsNullOrEmpty(www7.error)) {
-                    Texture2D texture = www7.texture;
+                yield return www2;
+                if (www2 != null && string.IsNullOrEmpty(www2.error)) {
+                    Texture2D texture = www2.texture;
                     Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     str2sprite[url] = sprite;
                     Resources.UnloadUnusedAssets();
                 }
-                www7.Dispose();
+                www2.Dispose();
             }
             www.Dispose();
         }

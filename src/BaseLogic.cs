@@ -45,18 +45,18 @@ public class BaseLogic : MonoBehaviour {
     /// </summary>
     public string ReplacelocalImg2(string address)
     {
-        string localttt = "";
-        string tt = address.Replace("https://", "");
-        tt = tt.Replace("http://", "");
-        var tts = tt.Split ('/');
-        tt = tt.Substring (tts[0].Length);
+        string localpath = "";
+        string path = address.Replace("https://", "");
+        path = path.Replace("http://", "");
+        var url_list = path.Split ('/');
+        path = path.Substring (url_list[0].Length);
         // A null LocalResource concatenates as empty, so the check then uses the bare path that
         // starts with '/'.
-        localttt = localttt + LocalResource + tt;
-        if (System.IO.File.Exists(localttt))
+        localpath = localpath + LocalResource + path;
+        if (System.IO.File.Exists(localpath))
         {
             Debug.Log("ReplacelocalImg2ReplacelocalImg2ReplacelocalImg2");
-            return localttt;
+            return localpath;
         }
         else
         {
@@ -160,8 +160,8 @@ public class BaseLogic : MonoBehaviour {
 	{
 		// An empty array loads nothing; a null or malformed string makes LitJson throw before any
 		// scene change.
-		ElementInfo[] toObeject = LitJson.JsonMapper.ToObject<ElementInfo[]>(strInput);
-		foreach (ElementInfo elementInfo in toObeject)
+		ElementInfo[] elements = LitJson.JsonMapper.ToObject<ElementInfo[]>(strInput);
+		foreach (ElementInfo elementInfo in elements)
 		{
 
             if (elementInfo.type == "choicequestion")

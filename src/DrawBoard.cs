@@ -86,20 +86,20 @@ public class DrawBoard : MonoBehaviour
 
     public void InitMoveDrawElement(int id, string url, float left, float top, float width, float height, bool direction, int headdir, change_id_url[] changeidurls,  string action, string sound)
     {
-      GameObject prefab = GameObject.Instantiate(Resources.Load("MoveDrawElement2") as GameObject);
-      prefab.transform.SetParent(transform);
-      prefab.GetComponent<MoveDrawElement>().id = id;
-      prefab.GetComponent<MoveDrawElement>().direction = direction;
-      prefab.GetComponent<MoveDrawElement>().headdir = headdir;
-      prefab.GetComponent<MoveDrawElement>().changeidurls = changeidurls;
-      prefab.GetComponent<MoveDrawElement>().action = action;
-      prefab.GetComponent<MoveDrawElement>().sound = sound;
+      GameObject element = GameObject.Instantiate(Resources.Load("MoveDrawElement2") as GameObject);
+      element.transform.SetParent(transform);
+      element.GetComponent<MoveDrawElement>().id = id;
+      element.GetComponent<MoveDrawElement>().direction = direction;
+      element.GetComponent<MoveDrawElement>().headdir = headdir;
+      element.GetComponent<MoveDrawElement>().changeidurls = changeidurls;
+      element.GetComponent<MoveDrawElement>().action = action;
+      element.GetComponent<MoveDrawElement>().sound = sound;
       Debug.Log("init move draw");
-      prefab.GetComponent<WebPic>().LoadImage(url, left, top, width, height,true,true);
+      element.GetComponent<WebPic>().LoadImage(url, left, top, width, height,true,true);
 
       // Indexes into elementFrame store the starting frame, which the drop handlers use to put an
       // element back.
-      movedraw_list.Add(prefab.GetComponent<MoveDrawElement>());
+      movedraw_list.Add(element.GetComponent<MoveDrawElement>());
       QuestionInfo temp_info;
 			temp_info = new QuestionInfo ();
 			temp_info.elementid = id;
@@ -117,27 +117,27 @@ public class DrawBoard : MonoBehaviour
 
       Debug.Log("1b");
       GameObject prefab = Resources.Load("MoveDrawElement2") as GameObject;
-      GameObject tmpPrefab = GameObject.Instantiate(prefab);
-      tmpPrefab.transform.SetParent(transform);
-      tmpPrefab.GetComponent<MoveDrawElement>().id = id;
-      tmpPrefab.GetComponent<MoveDrawElement>().direction = direction;
-      tmpPrefab.GetComponent<MoveDrawElement>().headdir = headdir;
-      tmpPrefab.GetComponent<MoveDrawElement>().changeidurls = changeidurls;
-      tmpPrefab.GetComponent<MoveDrawElement>().action = action;
-      tmpPrefab.GetComponent<MoveDrawElement>().sound = sound;
-      yield return tmpPrefab.GetComponent<WebPic>().LoadImageAsync(url, left, top, width, height);
-      movedraw_list.Add(tmpPrefab.GetComponent<MoveDrawElement>());
+      GameObject element = GameObject.Instantiate(prefab);
+      element.transform.SetParent(transform);
+      element.GetComponent<MoveDrawElement>().id = id;
+      element.GetComponent<MoveDrawElement>().direction = direction;
+      element.GetComponent<MoveDrawElement>().headdir = headdir;
+      element.GetComponent<MoveDrawElement>().changeidurls = changeidurls;
+      element.GetComponent<MoveDrawElement>().action = action;
+      element.GetComponent<MoveDrawElement>().sound = sound;
+      yield return element.GetComponent<WebPic>().LoadImageAsync(url, left, top, width, height);
+      movedraw_list.Add(element.GetComponent<MoveDrawElement>());
 
 	      // In drawing steps, only the element for the current step starts out visible.
 	      if (drawTpye == 7) {
 				if(painting_step == id){
-					tmpPrefab.GetComponent<MoveDrawElement>().gameObject.SetActive(true);
+					element.GetComponent<MoveDrawElement>().gameObject.SetActive(true);
 				}else {
-					tmpPrefab.GetComponent<MoveDrawElement>().gameObject.SetActive(false);
+					element.GetComponent<MoveDrawElement>().gameObject.SetActive(false);
 				}
 			}
       if(drawTpye == 9) {
-        tmpPrefab.GetComponent<MoveDrawElement>().can_moved = false;
+        element.GetComponent<MoveDrawElement>().can_moved = false;
       }
 
       QuestionInfo temp_info;
@@ -501,20 +501,20 @@ public class DrawBoard : MonoBehaviour
                     min_y = vertex_y;
                   }
                 }
-				string tempshotData = CaptureScreenshot2(new Rect(min_x,min_y,max_x - min_x,max_y - min_y));
-				AIInterface tempai = new AIInterface();
+				string shotData = CaptureScreenshot2(new Rect(min_x,min_y,max_x - min_x,max_y - min_y));
+				AIInterface ai = new AIInterface();
 
-				string temptempdata = "{\"transitions\":\"";
-				temptempdata += answerinfo.righturl;
-				temptempdata += "\",\"transitionsduration\":\"";
-				temptempdata += answerinfo.rightduration.ToString();
-				temptempdata += "\", \"sound\":\"";
-				temptempdata += answerinfo.rightsound;
-				temptempdata += "\", \"block\":\"";
-				temptempdata += "\", \"base64\":\"";
-				temptempdata += tempshotData;
-				temptempdata += "\"}";
-				tempai.doInternalOperate("doSnapshot",temptempdata);
+				string rightdata = "{\"transitions\":\"";
+				rightdata += answerinfo.righturl;
+				rightdata += "\",\"transitionsduration\":\"";
+				rightdata += answerinfo.rightduration.ToString();
+				rightdata += "\", \"sound\":\"";
+				rightdata += answerinfo.rightsound;
+				rightdata += "\", \"block\":\"";
+				rightdata += "\", \"base64\":\"";
+				rightdata += shotData;
+				rightdata += "\"}";
+				ai.doInternalOperate("doSnapshot",rightdata);
 		}
 
  
@@ -619,20 +619,20 @@ public class DrawBoard : MonoBehaviour
                     min_y = vertex_y;
                   }
                 }
-				string tempshotData = CaptureScreenshot2(new Rect(min_x,min_y,max_x - min_x,max_y - min_y));
-				AIInterface tempai = new AIInterface();
+				string shotData = CaptureScreenshot2(new Rect(min_x,min_y,max_x - min_x,max_y - min_y));
+				AIInterface ai = new AIInterface();
 
-				string temptempdata = "{\"transitions\":\"";
-				temptempdata += answerinfo.righturl;
-				temptempdata += "\",\"transitionsduration\":\"";
-				temptempdata += answerinfo.rightduration.ToString();
-				temptempdata += "\", \"sound\":\"";
-				temptempdata += answerinfo.rightsound;
-				temptempdata += "\", \"block\":\"";
-				temptempdata += "\", \"base64\":\"";
-				temptempdata += tempshotData;
-				temptempdata += "\"}";
-				tempai.doInternalOperate("doSnapshot",temptempdata);
+				string rightdata = "{\"transitions\":\"";
+				rightdata += answerinfo.righturl;
+				rightdata += "\",\"transitionsduration\":\"";
+				rightdata += answerinfo.rightduration.ToString();
+				rightdata += "\", \"sound\":\"";
+				rightdata += answerinfo.rightsound;
+				rightdata += "\", \"block\":\"";
+				rightdata += "\", \"base64\":\"";
+				rightdata += shotData;
+				rightdata += "\"}";
+				ai.doInternalOperate("doSnapshot",rightdata);
 		}
 
  
@@ -792,25 +792,25 @@ public class DrawBoard : MonoBehaviour
 
     public void InitMoveDrawResult(int id, string url, string hueShift, string action, string rawedge, string sound)
     {
-      GameObject prefab = GameObject.Instantiate(Resources.Load("MoveResult") as GameObject);
+      GameObject result = GameObject.Instantiate(Resources.Load("MoveResult") as GameObject);
       // Results are parented to the Canvas, not to this board, so EnterNextWave does not destroy
       // them.
-      prefab.transform.SetParent(GameObject.Find("Canvas").transform);
-      prefab.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
-      prefab.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-      prefab.GetComponent<MoveResultElement>().id = id;
-      prefab.GetComponent<MoveResultElement>().hueShift = hueShift;
-      prefab.GetComponent<MoveResultElement>().rawedge = rawedge;
-      prefab.GetComponent<MoveResultElement>().action = action;
-      prefab.GetComponent<MoveResultElement>().sound = sound;
-      prefab.GetComponent<MoveResultElement>().LoadImg(url);
+      result.transform.SetParent(GameObject.Find("Canvas").transform);
+      result.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
+      result.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+      result.GetComponent<MoveResultElement>().id = id;
+      result.GetComponent<MoveResultElement>().hueShift = hueShift;
+      result.GetComponent<MoveResultElement>().rawedge = rawedge;
+      result.GetComponent<MoveResultElement>().action = action;
+      result.GetComponent<MoveResultElement>().sound = sound;
+      result.GetComponent<MoveResultElement>().LoadImg(url);
 
 
-      moveresult_list.Add(prefab.GetComponent<MoveResultElement>());
+      moveresult_list.Add(result.GetComponent<MoveResultElement>());
 
 			// Reserved lists keep result objects and their ids at the same index for the
 			// spot-difference swap.
-			reserved_moveresult_list.Add (prefab.GetComponent<MoveResultElement>());
+			reserved_moveresult_list.Add (result.GetComponent<MoveResultElement>());
 			reserved_moveresult_ids.Add (id);
     }
 

@@ -130,13 +130,13 @@ public class DrawlineLogic : BaseLogic {
         target_points2 = new List<Vector3>();
         target_points_temp = new List<Vector3>();
 
-		bool gogo = false;
+		bool found = false;
         for (int i=0;i< eleInfo.answer.points.Length;i++)
         {
             PointInfo pointInfo = eleInfo.answer.points[i];
             if (elementID == pointInfo.elementid)
             {
-				gogo = true;
+				found = true;
                 for (int j = 0; j < pointInfo.point.Length; j++)
                 {
                     // Points are fractions of the canvas: x 0.5 on a 1080 wide canvas gives 540.
@@ -150,12 +150,12 @@ public class DrawlineLogic : BaseLogic {
         }
 		// Runs when elementID is past the last step, since OnDrawFinish raises elementID after
 		// each correct stroke.
-		if (!gogo)
+		if (!found)
 		{
 			panel.ClearDraw();
             if (printscreen == 1)
             {
-                string strstrstr;
+                string json;
 
                 int s = 0;
                 GameObject canvas_new = GameObject.Find("Canvas");
@@ -163,24 +163,24 @@ public class DrawlineLogic : BaseLogic {
                 float screen_height_new = canvas_new.GetComponent<RectTransform>().sizeDelta.y;
                 // Captures the whole canvas area starting at origin (0,0) and sends it as Base64
                 // PNG instead of the plain doRight report.
-                string strstr = this.CaptureScreenshot2(new Rect(s, s, screen_width_new, screen_height_new));
+                string base64 = this.CaptureScreenshot2(new Rect(s, s, screen_width_new, screen_height_new));
 
 
-                AIInterface newobj = new AIInterface();
+                AIInterface ai = new AIInterface();
 
-                strstrstr = @"{""transitions"":""";
-                strstrstr += eleInfo.answer.righturl;
-                strstrstr += @""",""transitionsduration"":""";
-                strstrstr += eleInfo.answer.rightduration.ToString();
-                strstrstr += @""", ""sound"":""";
-                strstrstr += eleInfo.answer.rightsound;
-                strstrstr += @""", ""block"":""";
-                strstrstr = strstrstr + "";
-                strstrstr += @""", ""base64"":""";
-                strstrstr += strstr;
-                strstrstr += @"""}";
+                json = @"{""transitions"":""";
+                json += eleInfo.answer.righturl;
+                json += @""",""transitionsduration"":""";
+                json += eleInfo.answer.rightduration.ToString();
+                json += @""", ""sound"":""";
+                json += eleInfo.answer.rightsound;
+                json += @""", ""block"":""";
+                json = json + "";
+                json += @""", ""base64"":""";
+                json += base64;
+                json += @"""}";
 
-                newobj.doInternalOperate("doSnapshot", strstrstr);
+                ai.doInternalOperate("doSnapshot", json);
                 return;
 
 

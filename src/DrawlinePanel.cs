@@ -37,10 +37,10 @@ public class DrawlinePanel : MonoBehaviour {
         Debug.Log("IsSame");
         for (int i = 0; i < points_2.Count; i++)
         {
-            Vector3 point_1 = points_2[i];
+            Vector3 point_2 = points_2[i];
             for (int j = 0; j < points_1.Count; j++)
             {
-                Vector3 point_2 = points_1[j];
+                Vector3 point_1 = points_1[j];
                 float delta_x = 0;
                 if (point_1.x > point_2.x)
                 {

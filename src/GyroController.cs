@@ -6,14 +6,14 @@ public class GyroController : MonoBehaviour
 
 
     private bool gyinfo;
-    private Gyroscope go;
+    private Gyroscope gyro;
     // Use this for initialization
     void Start () {
 
         // Support is read once here; if it is false, Update never moves the transform.
         gyinfo = SystemInfo.supportsGyroscope;
-        go = Input.gyro;
-        go.enabled = true;
+        gyro = Input.gyro;
+        gyro.enabled = true;
 
 
     }
@@ -23,7 +23,7 @@ public class GyroController : MonoBehaviour
 
         if(gyinfo)
         {
-            Vector3 angle = go.attitude.eulerAngles;
+            Vector3 angle = gyro.attitude.eulerAngles;
             // Negating x and y turns the gyroscope's right-handed attitude into Unity's
             // left-handed frame.
             angle = new Vector3(-angle.x, -angle.y, angle.z);

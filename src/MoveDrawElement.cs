@@ -189,9 +189,9 @@ public class MoveDrawElement : MonoBehaviour
         List<MoveResultElement> reserved_moveresult_list = GameObject.Find("DrawBoard(Clone)").GetComponent<DrawBoard>().reserved_moveresult_list;
         for (int i = 0; i < reserved_moveresult_list.Count; i++)
         {
-            GameObject gameObject = reserved_moveresult_list[i].gameObject;
-            gameObject.transform.parent = base.transform;
-            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-200f, 0f, 0f);
+            GameObject resultObject = reserved_moveresult_list[i].gameObject;
+            resultObject.transform.parent = base.transform;
+            resultObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-200f, 0f, 0f);
         }
     }
 }

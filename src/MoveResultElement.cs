@@ -96,14 +96,14 @@ public class MoveResultElement : MonoBehaviour
 
     public string ReplacelocalImg(string address)
     {
-        string text = address.Replace("https://", "");
-        text = text.Replace("http://", "");
-        string[] array = text.Split(new char[]
+        string localpath = address.Replace("https://", "");
+        localpath = localpath.Replace("http://", "");
+        string[] url_list = localpath.Split(new char[]
         {
             '/'
         });
-        text = text.Substring(array[0].Length);
-        return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
+        localpath = localpath.Substring(url_list[0].Length);
+        return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + localpath;
     }
 
     private IEnumerator Load()
@@ -125,21 +125,21 @@ public class MoveResultElement : MonoBehaviour
             {
                 if (this.rawedge == "1")
                 {
-                    Texture2D texture2D3 = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
+                    Texture2D texture = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
                     // Point filtering keeps pixel edges sharp when the image is scaled.
-                    texture2D3.filterMode = FilterMode.Point;
-                    www.LoadImageIntoTexture(texture2D3);
-                    Sprite overrideSprite = Sprite.Create(texture2D3, new Rect(0f, 0f, (float)texture2D3.width, (float)texture2D3.height), new Vector2(0.5f, 0.5f));
-                    this.Myimage.sprite = overrideSprite;
+                    texture.filterMode = FilterMode.Point;
+                    www.LoadImageIntoTexture(texture);
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = sprite;
                     this.Myimage.preserveAspect = true;
                     www.Dispose();
                 }
                 else
                 {
-                    Texture2D texture2D4 = www.texture;
-                    texture2D4.filterMode = FilterMode.Point;
-                    Sprite overrideSprite2 = Sprite.Create(texture2D4, new Rect(0f, 0f, (float)texture2D4.width, (float)texture2D4.height), new Vector2(0.5f, 0.5f));
-                    this.Myimage.sprite = overrideSprite2;
+                    Texture2D texture = www.texture;
+                    texture.filterMode = FilterMode.Point;
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = sprite;
                     this.Myimage.preserveAspect = true;
                     www.Dispose();
                 }
@@ -147,25 +147,25 @@ public class MoveResultElement : MonoBehaviour
             }
             else
             {
-                Texture2D texture2D = www.texture;
+                Texture2D source = www.texture;
                 // Renders through the effect into a pooled temporary target and reads it back with
                 // ReadPixels. The previous active target is restored and the temporary released,
                 // because temporaries are shared.
-                RenderTexture temporary = RenderTexture.GetTemporary(texture2D.width, texture2D.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                RenderTexture temporary = RenderTexture.GetTemporary(source.width, source.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
                 RenderTexture active = RenderTexture.active;
                 // The effect always runs with hueShift 0; the string only selects this path.
                 this.imageEffect.hueShift = 0f;
-                this.imageEffect.renderImage(texture2D, temporary);
+                this.imageEffect.renderImage(source, temporary);
                 // Waits for the end of the frame before ReadPixels reads the rendered target.
                 yield return this.frameEnd;
                 RenderTexture.active = temporary;
-                Texture2D texture2D2 = new Texture2D(texture2D.width, texture2D.height, TextureFormat.RGBA32, false);
-                texture2D2.ReadPixels(new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), 0, 0);
-                texture2D2.Apply();
-                this.Myimage.sprite = Sprite.Create(texture2D2, new Rect(0f, 0f, (float)texture2D2.width, (float)texture2D2.height), new Vector2(0.5f, 0.5f));
+                Texture2D result = new Texture2D(source.width, source.height, TextureFormat.RGBA32, false);
+                result.ReadPixels(new Rect(0f, 0f, (float)source.width, (float)source.height), 0, 0);
+                result.Apply();
+                this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, (float)result.width, (float)result.height), new Vector2(0.5f, 0.5f));
                 RenderTexture.active = active;
                 RenderTexture.ReleaseTemporary(temporary);
-                UnityEngine.Object.Destroy(texture2D);
+                UnityEngine.Object.Destroy(source);
                 www.Dispose();
             }
         }
@@ -181,21 +181,21 @@ public class MoveResultElement : MonoBehaviour
                 {
                     if (this.rawedge == "1")
                     {
-                        Texture2D texture2D7 = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
-                        texture2D7.filterMode = FilterMode.Point;
-                        www2.LoadImageIntoTexture(texture2D7);
-                        Sprite overrideSprite3 = Sprite.Create(texture2D7, new Rect(0f, 0f, (float)texture2D7.width, (float)texture2D7.height), new Vector2(0.5f, 0.5f));
-                        this.Myimage.sprite = overrideSprite3;
+                        Texture2D texture = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
+                        texture.filterMode = FilterMode.Point;
+                        www2.LoadImageIntoTexture(texture);
+                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                        this.Myimage.sprite = sprite;
                         this.Myimage.preserveAspect = true;
                         www2.Dispose();
                         www2 = null;
                     }
                     else
                     {
-                        Texture2D texture2D8 = www2.texture;
-                        texture2D8.filterMode = FilterMode.Point;
-                        Sprite overrideSprite4 = Sprite.Create(texture2D8, new Rect(0f, 0f, (float)texture2D8.width, (float)texture2D8.height), new Vector2(0.5f, 0.5f));
-                        this.Myimage.sprite = overrideSprite4;
+                        Texture2D texture = www2.texture;
+                        texture.filterMode = FilterMode.Point;
+                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                        this.Myimage.sprite = sprite;
                         this.Myimage.preserveAspect = true;
                         www2.Dispose();
                         www2 = null;
@@ -204,20 +204,20 @@ public class MoveResultElement : MonoBehaviour
                 }
                 else
                 {
-                    Texture2D texture2D5 = www2.texture;
-                    RenderTexture temporary2 = RenderTexture.GetTemporary(texture2D5.width, texture2D5.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
-                    RenderTexture active2 = RenderTexture.active;
+                    Texture2D source = www2.texture;
+                    RenderTexture temporary = RenderTexture.GetTemporary(source.width, source.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+                    RenderTexture active = RenderTexture.active;
                     this.imageEffect.hueShift = 0f;
-                    this.imageEffect.renderImage(texture2D5, temporary2);
+                    this.imageEffect.renderImage(source, temporary);
                     yield return this.frameEnd;
-                    RenderTexture.active = temporary2;
-                    Texture2D texture2D6 = new Texture2D(texture2D5.width, texture2D5.height, TextureFormat.RGBA32, false);
-                    texture2D6.ReadPixels(new Rect(0f, 0f, (float)texture2D5.width, (float)texture2D5.height), 0, 0);
-                    texture2D6.Apply();
-                    this.Myimage.sprite = Sprite.Create(texture2D6, new Rect(0f, 0f, (float)texture2D6.width, (float)texture2D6.height), new Vector2(0.5f, 0.5f));
-                    RenderTexture.active = active2;
-                    RenderTexture.ReleaseTemporary(temporary2);
-                    UnityEngine.Object.Destroy(texture2D5);
+                    RenderTexture.active = temporary;
+                    Texture2D result = new Texture2D(source.width, source.height, TextureFormat.RGBA32, false);
+                    result.ReadPixels(new Rect(0f, 0f, (float)source.width, (float)source.height), 0, 0);
+                    result.Apply();
+                    this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, (float)result.width, (float)result.height), new Vector2(0.5f, 0.5f));
+                    RenderTexture.active = active;
+                    RenderTexture.ReleaseTemporary(temporary);
+                    UnityEngine.Object.Destroy(source);
                     www2.Dispose();
                 }
             }

@@ -157,18 +157,18 @@ public class SoundPlayer : MonoBehaviour
     /// </summary>
     public string ReplacelocalImg2(string address)
     {
-        string text = address.Replace("https://", "");
-        text = text.Replace("http://", "");
-        string[] array = text.Split(new char[]
+        string localpath = address.Replace("https://", "");
+        localpath = localpath.Replace("http://", "");
+        string[] url_list = localpath.Split(new char[]
         {
             '/'
         });
-        text = text.Substring(array[0].Length);
-        text = GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + text;
-        if (File.Exists(text))
+        localpath = localpath.Substring(url_list[0].Length);
+        localpath = GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + localpath;
+        if (File.Exists(localpath))
         {
             Debug.Log("ReplacelocalImg2ReplacelocalImg2ReplacelocalImg2");
-            return "file://" + text;
+            return "file://" + localpath;
         }
         Debug.Log("gifPlayergifPlayergifPlayer");
         return address;

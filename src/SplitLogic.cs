@@ -40,11 +40,11 @@ public class SplitLogic : BaseLogic
     private void Start()
     {
         Debug.Log("Game Start");
-        GameObject gameObject = GameObject.Find("Canvas");
+        GameObject canvas = GameObject.Find("Canvas");
         // Canvas size in canvas units. The normalized 0..1 coordinates in the point data are
         // multiplied by these values.
-        this.screen_width = gameObject.GetComponent<RectTransform>().sizeDelta.x;
-        this.screen_height = gameObject.GetComponent<RectTransform>().sizeDelta.y;
+        this.screen_width = canvas.GetComponent<RectTransform>().sizeDelta.x;
+        this.screen_height = canvas.GetComponent<RectTransform>().sizeDelta.y;
     }
 
     private System.Collections.IEnumerator Bbbb()
@@ -99,8 +99,8 @@ public class SplitLogic : BaseLogic
             this.fruits.Clear();
         }
         this.elementID = 1;
-        ElementInfo[] array = JsonMapper.ToObject<ElementInfo[]>(strInput);
-        foreach (ElementInfo elem in array)
+        ElementInfo[] elements = JsonMapper.ToObject<ElementInfo[]>(strInput);
+        foreach (ElementInfo elem in elements)
         {
             // An element qualifies when its script is anything other than "1", or when its
             // elementid is listed in choosescripts.
@@ -108,13 +108,13 @@ public class SplitLogic : BaseLogic
             {
                 if (elem.type == "cutfruit")
                 {
-                    List<string> list = new List<string>();
+                    List<string> urls = new List<string>();
                     for (int j = 0; j < elem.answer.points.Length; j++)
                     {
                         PointInfo pointInfo = elem.answer.points[j];
-                        list.Add(pointInfo.drawresulturl);
+                        urls.Add(pointInfo.drawresulturl);
                     }
-                    this.PreLoadBackGroundImgs(list);
+                    this.PreLoadBackGroundImgs(urls);
                     this.eleInfo = elem;
                     Debug.Log("InitCutFruit");
                     InitCutFruit();
@@ -134,7 +134,7 @@ public class SplitLogic : BaseLogic
         {
             this.fruits.Clear();
         }
-        bool flag = false;
+        bool found = false;
         for (int i = 0; i < this.eleInfo.answer.points.Length; i++)
         {
             PointInfo pointInfo = this.eleInfo.answer.points[i];
@@ -142,22 +142,22 @@ public class SplitLogic : BaseLogic
             // skipped and do not count as a match.
             if (this.elementID == pointInfo.elementid && pointInfo.point.Length == 2)
             {
-                flag = true;
+                found = true;
                 Debug.Log("moveresult.point");
-                GameObject gameObject = GameObject.Find("Canvas");
-                GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>((GameObject)Resources.Load("Fruit"));
+                GameObject canvas = GameObject.Find("Canvas");
+                GameObject fruitObject = UnityEngine.Object.Instantiate<GameObject>((GameObject)Resources.Load("Fruit"));
                 GameObject gameObject3 = (GameObject)Resources.Load("SplitFruit");
-                gameObject2.transform.parent = gameObject.transform;
-                Fruit fruit = gameObject2.GetComponent<Fruit>();
+                fruitObject.transform.parent = canvas.transform;
+                Fruit fruit = fruitObject.GetComponent<Fruit>();
                 this.SetBackground(pointInfo.drawresulturl);
-                WebPic component = gameObject2.GetComponent<WebPic>();
-                component.LoadImage("https://static.courseware.example/ai_courseware/lesson1/clearback.png", 0.5f, 0.5f, 0.2f, 0.2f, true, true);
+                WebPic webPic = fruitObject.GetComponent<WebPic>();
+                webPic.LoadImage("https://static.courseware.example/ai_courseware/lesson1/clearback.png", 0.5f, 0.5f, 0.2f, 0.2f, true, true);
                 // Example: point (0.5, 0.8) on a 1920x1080 canvas becomes (960, 864).
                 fruit.InitFruitInfo(1, new Vector2(Convert.ToSingle(pointInfo.point[0].x, CultureInfo.InvariantCulture) * this.screen_width, Convert.ToSingle(pointInfo.point[0].y, CultureInfo.InvariantCulture) * this.screen_height), new Vector2(Convert.ToSingle(pointInfo.point[1].x, CultureInfo.InvariantCulture) * this.screen_width, Convert.ToSingle(pointInfo.point[1].y, CultureInfo.InvariantCulture) * this.screen_height));
                 this.fruits.Add(fruit);
             }
         }
-        if (!flag)
+        if (!found)
         {
             // The url and sound values are inserted unescaped, so they must hold no quotes or
             // backslashes. block and base64 are sent as empty strings.
@@ -248,10 +248,10 @@ public class SplitLogic : BaseLogic
     public void Drag()
     {
         Debug.Log("drag");
-        Vector2 vector = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+        Vector2 pos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         for (int i = 0; i < this.fruits.Count; i++)
         {
-            if (this.fruits[i].IsIntersect(this.lastPos, vector))
+            if (this.fruits[i].IsIntersect(this.lastPos, pos))
             {
                 Debug.Log("fruit has been slided");
                 SoundPlayer.Play("shortright");
@@ -263,6 +263,6 @@ public class SplitLogic : BaseLogic
             }
         }
         // Updated on every event, so each test covers only the movement since the previous event.
-        this.lastPos = vector;
+        this.lastPos = pos;
     }
 }

@@ -30,10 +30,10 @@ public class WebImage : MonoBehaviour
         if (www != null && string.IsNullOrEmpty(www.error) && www.bytes.Length != 0)
         {
             Debug.Log("11111111url::::: " + this.ReplacelocalImg(this.url));
-            Texture2D texture2D = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
-            texture2D.filterMode = FilterMode.Point;
-            www.LoadImageIntoTexture(texture2D);
-            Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
+            texture.filterMode = FilterMode.Point;
+            www.LoadImageIntoTexture(texture);
+            Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
             this.Myimage.sprite = sprite;
             this.ready = true;
             Resources.UnloadUnusedAssets();
@@ -46,11 +46,11 @@ public class WebImage : MonoBehaviour
             if (www2 != null && string.IsNullOrEmpty(www2.error) && www2.bytes.Length != 0)
             {
                 Debug.Log("222222222url::::: " + this.url);
-                Texture2D texture2D2 = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
-                texture2D2.filterMode = FilterMode.Point;
-                www2.LoadImageIntoTexture(texture2D2);
-                Sprite sprite2 = Sprite.Create(texture2D2, new Rect(0f, 0f, (float)texture2D2.width, (float)texture2D2.height), new Vector2(0.5f, 0.5f));
-                this.Myimage.sprite = sprite2;
+                Texture2D texture = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
+                texture.filterMode = FilterMode.Point;
+                www2.LoadImageIntoTexture(texture);
+                Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                this.Myimage.sprite = sprite;
                 this.ready = true;
                 Resources.UnloadUnusedAssets();
             }
@@ -63,11 +63,11 @@ public class WebImage : MonoBehaviour
                 if (www3 != null && string.IsNullOrEmpty(www3.error) && www3.bytes.Length != 0)
                 {
                     Debug.Log("222222222url::::: " + this.url);
-                    Texture2D texture2D3 = new Texture2D(www3.texture.width, www3.texture.height, www3.texture.format, false);
-                    texture2D3.filterMode = FilterMode.Point;
-                    www3.LoadImageIntoTexture(texture2D3);
-                    Sprite sprite3 = Sprite.Create(texture2D3, new Rect(0f, 0f, (float)texture2D3.width, (float)texture2D3.height), new Vector2(0.5f, 0.5f));
-                    this.Myimage.sprite = sprite3;
+                    Texture2D texture = new Texture2D(www3.texture.width, www3.texture.height, www3.texture.format, false);
+                    texture.filterMode = FilterMode.Point;
+                    www3.LoadImageIntoTexture(texture);
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = sprite;
                     this.ready = true;
                     Resources.UnloadUnusedAssets();
                 }
@@ -85,14 +85,14 @@ public class WebImage : MonoBehaviour
     /// </summary>
     public string ReplacelocalImg(string address)
     {
-        string text = address.Replace("https://", "");
-        text = text.Replace("http://", "");
-        string[] array = text.Split(new char[]
+        string localpath = address.Replace("https://", "");
+        localpath = localpath.Replace("http://", "");
+        string[] url_list = localpath.Split(new char[]
         {
             '/'
         });
-        text = text.Substring(array[0].Length);
-        return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + text;
+        localpath = localpath.Substring(url_list[0].Length);
+        return "file://" + GameObject.Find("GameLogic").GetComponent<GameLogic>().getLocalResource() + localpath;
     }
 
     public void Show()

@@ -79,19 +79,19 @@ public class WebPic : MonoBehaviour
     }
     public string ReplacelocalImg2(string address)
     {
-        string val = address.Replace("https://", "");
-        val = val.Replace("http://", "");
-        string[] sArray2 = val.Split('/');
-        val = val.Substring(sArray2[0].Length);
-        return GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + val;
+        string localpath = address.Replace("https://", "");
+        localpath = localpath.Replace("http://", "");
+        string[] url_list = localpath.Split('/');
+        localpath = localpath.Substring(url_list[0].Length);
+        return GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + localpath;
     }
     public string ReplacelocalImg(string address)
     {
-        string val = address.Replace("https://", "");
-        val = val.Replace("http://", "");
-        string[] sArray2 = val.Split('/');
-        val = val.Substring(sArray2[0].Length);
-        return "file://" + GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + val;
+        string localpath = address.Replace("https://", "");
+        localpath = localpath.Replace("http://", "");
+        string[] url_list = localpath.Split('/');
+        localpath = localpath.Substring(url_list[0].Length);
+        return "file://" + GameObject.Find("GameLogic").GetComponent<BaseLogic>().getLocalResource() + localpath;
     }
 
     /// <summary>
@@ -132,11 +132,11 @@ public class WebPic : MonoBehaviour
         transform.GetComponent<RectTransform>().anchoredPosition = pos;
         // Only the text after the last dot counts and the match is case-sensitive, so "PNG" or a
         // query string after the extension falls through to the block.
-        string[] c2 = url.Split('.');
-        string p = c2[c2.Length - 1];
+        string[] url_parts = url.Split('.');
+        string extension = url_parts[url_parts.Length - 1];
 
         
-        if (p== "gif" ) {
+        if (extension== "gif" ) {
             gif.SetActive(true);
             // Kept hidden until the player's Init decides whether to show it through
             // showAfterLoad.
@@ -160,7 +160,7 @@ public class WebPic : MonoBehaviour
             player.Init(showAfterLoad);
             
         }
-        else if (p == "png") {
+        else if (extension == "png") {
             png.SetActive(true);
             // Loading runs over later frames, so the sprite arrives after this method returns
             // while the size is applied at once.
@@ -289,11 +289,11 @@ public class WebPic : MonoBehaviour
         Vector2 size = new Vector2(rt.sizeDelta.x * width, rt.sizeDelta.y * height);
         Vector2 pos = new Vector2(rt.sizeDelta.x * (left - 0.5f), rt.sizeDelta.y * (0.5f - top));
         transform.GetComponent<RectTransform>().anchoredPosition = pos;
-        string[] c2 = url.Split('.');
-        string p = c2[c2.Length - 1];
+        string[] url_parts = url.Split('.');
+        string extension = url_parts[url_parts.Length - 1];
 
 
-        if (p == "gif")
+        if (extension == "gif")
         {
             gif.SetActive(true);
             gif.GetComponent<RawImage>().enabled = false;
@@ -310,7 +310,7 @@ public class WebPic : MonoBehaviour
             yield return null;
         
         }
-        else if (p == "png")
+        else if (extension == "png")
         {
             png.SetActive(true);
             // Waiting here means the size is set after the sprite is in place.
