@@ -222,10 +222,10 @@ public class ChooseObject : MonoBehaviour
 				GameObject canvas = GameObject.Find("Canvas");
 				float w = canvas.GetComponent<RectTransform>().sizeDelta.x;
 				float h = canvas.GetComponent<RectTransform>().sizeDelta.y;
-				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = (float)(w*0.5f*0.1f);
+				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = w*0.5f*0.1f;
 				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_Y = 0;
 				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_height = h;
-				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = (float)(w*0.7f);
+				GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = w*0.7f;
 			}
 		}else{
 			WWW www1 = new WWW(url);
@@ -247,10 +247,10 @@ public class ChooseObject : MonoBehaviour
 					GameObject canvas = GameObject.Find("Canvas");
 					float w = canvas.GetComponent<RectTransform>().sizeDelta.x;
 					float h = canvas.GetComponent<RectTransform>().sizeDelta.y;
-					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = (float)(w*0.5f*0.1f);
+					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = w*0.5f*0.1f;
 					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_Y = 0;
 					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_height = h;
-					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = (float)(w*0.7f);
+					GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = w*0.7f;
 				}
 			}else{
 				WWW www2 = new WWW(url);
@@ -273,10 +273,10 @@ public class ChooseObject : MonoBehaviour
 						GameObject canvas = GameObject.Find("Canvas");
 						float w = canvas.GetComponent<RectTransform>().sizeDelta.x;
 						float h = canvas.GetComponent<RectTransform>().sizeDelta.y;
-						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = (float)(w*0.5f*0.1f);
+						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_X = w*0.5f*0.1f;
 						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_Y = 0;
 						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_height = h;
-						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = (float)(w*0.7f);
+						GameObject.Find("GameLogic").GetComponent<GameLogic>().pic_width = w*0.7f;
 					}
 				}
 				www2.Dispose();

@@ -827,7 +827,7 @@ public class DrawBoard : MonoBehaviour
       result.GetComponent<MoveResultElement>().action = action;
       result.GetComponent<MoveResultElement>().sound = sound;
       if (changeidurls != null) {
-        result.GetComponent<MoveResultElement>().changeidurls = changeidurls as change_id_url[];
+        result.GetComponent<MoveResultElement>().changeidurls = changeidurls;
       }
       yield return result.GetComponent<MoveResultElement>().LoadImgAsync(url);
 

@@ -337,7 +337,7 @@ public class DrawlineLogic : BaseLogic {
 		panel.setMultiDraw(true);
 		panel.StartDraw("#9fced3");
 
-		Transform trans_canvas = ((GameObject)GameObject.Find("Canvas")).transform;
+		Transform trans_canvas = GameObject.Find("Canvas").transform;
 		for (int i = 0; i < elementInfo.questions.Length; i++)
 		{
 			GameObject obj = Instantiate((GameObject)Resources.Load("ChooseObject2"));
@@ -397,7 +397,7 @@ public class DrawlineLogic : BaseLogic {
         panel.setMultiDraw(false);
         panel.StartDraw("#9fced3");
 
-		Transform trans_canvas = ((GameObject)GameObject.Find("Canvas")).transform;
+		Transform trans_canvas = GameObject.Find("Canvas").transform;
         for (int i=0; i<elementInfo.questions.Length; i++)
         {
             GameObject obj = Instantiate((GameObject)Resources.Load("ChooseObject2"));

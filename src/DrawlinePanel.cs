@@ -59,7 +59,7 @@ public class DrawlinePanel : MonoBehaviour {
                 {
                     delta_y = point_2.y - point_1.y;
                 }
-                double dist = Math.Sqrt(Math.Pow((double)delta_x, 2) + Math.Pow((double)delta_y, 2));
+                double dist = Math.Sqrt(Math.Pow(delta_x, 2) + Math.Pow(delta_y, 2));
                 // Breaking on the first close point moves on to the next point of points_2; false
                 // is returned only after the last point of points_1 was also too far.
                 if (dist < threshold)

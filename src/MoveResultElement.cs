@@ -129,7 +129,7 @@ public class MoveResultElement : MonoBehaviour
                     // Point filtering keeps pixel edges sharp when the image is scaled.
                     texture.filterMode = FilterMode.Point;
                     www.LoadImageIntoTexture(texture);
-                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     this.Myimage.sprite = sprite;
                     this.Myimage.preserveAspect = true;
                     www.Dispose();
@@ -138,7 +138,7 @@ public class MoveResultElement : MonoBehaviour
                 {
                     Texture2D texture = www.texture;
                     texture.filterMode = FilterMode.Point;
-                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     this.Myimage.sprite = sprite;
                     this.Myimage.preserveAspect = true;
                     www.Dispose();
@@ -160,9 +160,9 @@ public class MoveResultElement : MonoBehaviour
                 yield return this.frameEnd;
                 RenderTexture.active = temporary;
                 Texture2D result = new Texture2D(source.width, source.height, TextureFormat.RGBA32, false);
-                result.ReadPixels(new Rect(0f, 0f, (float)source.width, (float)source.height), 0, 0);
+                result.ReadPixels(new Rect(0f, 0f, source.width, source.height), 0, 0);
                 result.Apply();
-                this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, (float)result.width, (float)result.height), new Vector2(0.5f, 0.5f));
+                this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, result.width, result.height), new Vector2(0.5f, 0.5f));
                 RenderTexture.active = active;
                 RenderTexture.ReleaseTemporary(temporary);
                 UnityEngine.Object.Destroy(source);
@@ -184,7 +184,7 @@ public class MoveResultElement : MonoBehaviour
                         Texture2D texture = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
                         texture.filterMode = FilterMode.Point;
                         www2.LoadImageIntoTexture(texture);
-                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                         this.Myimage.sprite = sprite;
                         this.Myimage.preserveAspect = true;
                         www2.Dispose();
@@ -194,7 +194,7 @@ public class MoveResultElement : MonoBehaviour
                     {
                         Texture2D texture = www2.texture;
                         texture.filterMode = FilterMode.Point;
-                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                         this.Myimage.sprite = sprite;
                         this.Myimage.preserveAspect = true;
                         www2.Dispose();
@@ -212,9 +212,9 @@ public class MoveResultElement : MonoBehaviour
                     yield return this.frameEnd;
                     RenderTexture.active = temporary;
                     Texture2D result = new Texture2D(source.width, source.height, TextureFormat.RGBA32, false);
-                    result.ReadPixels(new Rect(0f, 0f, (float)source.width, (float)source.height), 0, 0);
+                    result.ReadPixels(new Rect(0f, 0f, source.width, source.height), 0, 0);
                     result.Apply();
-                    this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, (float)result.width, (float)result.height), new Vector2(0.5f, 0.5f));
+                    this.Myimage.sprite = Sprite.Create(result, new Rect(0f, 0f, result.width, result.height), new Vector2(0.5f, 0.5f));
                     RenderTexture.active = active;
                     RenderTexture.ReleaseTemporary(temporary);
                     UnityEngine.Object.Destroy(source);

@@ -33,7 +33,7 @@ public class WebImage : MonoBehaviour
             Texture2D texture = new Texture2D(www.texture.width, www.texture.height, www.texture.format, false);
             texture.filterMode = FilterMode.Point;
             www.LoadImageIntoTexture(texture);
-            Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+            Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             this.Myimage.sprite = sprite;
             this.ready = true;
             Resources.UnloadUnusedAssets();
@@ -49,7 +49,7 @@ public class WebImage : MonoBehaviour
                 Texture2D texture = new Texture2D(www2.texture.width, www2.texture.height, www2.texture.format, false);
                 texture.filterMode = FilterMode.Point;
                 www2.LoadImageIntoTexture(texture);
-                Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 this.Myimage.sprite = sprite;
                 this.ready = true;
                 Resources.UnloadUnusedAssets();
@@ -66,7 +66,7 @@ public class WebImage : MonoBehaviour
                     Texture2D texture = new Texture2D(www3.texture.width, www3.texture.height, www3.texture.format, false);
                     texture.filterMode = FilterMode.Point;
                     www3.LoadImageIntoTexture(texture);
-                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+                    Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     this.Myimage.sprite = sprite;
                     this.ready = true;
                     Resources.UnloadUnusedAssets();
