@@ -462,17 +462,14 @@ public class DrawBoard : MonoBehaviour
         if (temp_vertex_lists.Count == 0)
           {
             AIInterface ai = new AIInterface();
-            AnswerInfo tempanswerinfo;
-		    tempanswerinfo = new AnswerInfo ();
-            tempanswerinfo = answerinfo;
             string tempdata = "{\"transitions\":\"";
-                tempdata += tempanswerinfo.righturl;
+                tempdata += answerinfo.righturl;
                 tempdata += "\",\"transitionsduration\":\"";
-                tempdata += tempanswerinfo.rightduration.ToString();
+                tempdata += answerinfo.rightduration.ToString();
                 tempdata += "\", \"sound\":\"";
-                tempdata += tempanswerinfo.rightsound;
+                tempdata += answerinfo.rightsound;
                 tempdata += "\", \"block\":\"";
-                tempdata += tempanswerinfo.rightblock;
+                tempdata += answerinfo.rightblock;
                 tempdata += "\", \"base64\":\"";
                     tempdata += "";
                     tempdata += "\"}";
@@ -522,17 +519,14 @@ public class DrawBoard : MonoBehaviour
 
           }else {
             AIInterface ai = new AIInterface();
-            AnswerInfo tempanswerinfo;
-		    tempanswerinfo = new AnswerInfo ();
-            tempanswerinfo = answerinfo;
             string tempdata = "{\"transitions\":\"";
-                tempdata += tempanswerinfo.righturl;
+                tempdata += answerinfo.righturl;
                 tempdata += "\",\"transitionsduration\":\"";
-                tempdata += tempanswerinfo.rightduration.ToString();
+                tempdata += answerinfo.rightduration.ToString();
                 tempdata += "\", \"sound\":\"";
-                tempdata += tempanswerinfo.rightsound;
+                tempdata += answerinfo.rightsound;
                 tempdata += "\", \"block\":\"";
-                tempdata += tempanswerinfo.rightblock;
+                tempdata += answerinfo.rightblock;
                 tempdata += "\", \"base64\":\"";
                     tempdata += "";
                     tempdata += "\"}";
@@ -580,17 +574,14 @@ public class DrawBoard : MonoBehaviour
         if (temp_vertex_lists.Count == 0)
           {
             AIInterface ai = new AIInterface();
-            AnswerInfo tempanswerinfo;
-		    tempanswerinfo = new AnswerInfo ();
-            tempanswerinfo = answerinfo;
             string tempdata = "{\"transitions\":\"";
-                tempdata += tempanswerinfo.righturl;
+                tempdata += answerinfo.righturl;
                 tempdata += "\",\"transitionsduration\":\"";
-                tempdata += tempanswerinfo.rightduration.ToString();
+                tempdata += answerinfo.rightduration.ToString();
                 tempdata += "\", \"sound\":\"";
-                tempdata += tempanswerinfo.rightsound;
+                tempdata += answerinfo.rightsound;
                 tempdata += "\", \"block\":\"";
-                tempdata += tempanswerinfo.rightblock;
+                tempdata += answerinfo.rightblock;
                 tempdata += "\", \"base64\":\"";
                     tempdata += "";
                     tempdata += "\"}";
@@ -641,17 +632,14 @@ public class DrawBoard : MonoBehaviour
           }else {
 			  
             AIInterface ai = new AIInterface();
-            AnswerInfo tempanswerinfo;
-		    tempanswerinfo = new AnswerInfo ();
-            tempanswerinfo = answerinfo;
             string tempdata = "{\"transitions\":\"";
-                tempdata += tempanswerinfo.righturl;
+                tempdata += answerinfo.righturl;
                 tempdata += "\",\"transitionsduration\":\"";
-                tempdata += tempanswerinfo.rightduration.ToString();
+                tempdata += answerinfo.rightduration.ToString();
                 tempdata += "\", \"sound\":\"";
-                tempdata += tempanswerinfo.rightsound;
+                tempdata += answerinfo.rightsound;
                 tempdata += "\", \"block\":\"";
-                tempdata += tempanswerinfo.rightblock;
+                tempdata += answerinfo.rightblock;
                 tempdata += "\", \"base64\":\"";
                     tempdata += "";
                     tempdata += "\"}";

@@ -157,13 +157,12 @@ public class DrawlineLogic : BaseLogic {
             {
                 string json;
 
-                int s = 0;
                 GameObject canvas_new = GameObject.Find("Canvas");
                 float screen_width_new = canvas_new.GetComponent<RectTransform>().sizeDelta.x;
                 float screen_height_new = canvas_new.GetComponent<RectTransform>().sizeDelta.y;
                 // Captures the whole canvas area starting at origin (0,0) and sends it as Base64
                 // PNG instead of the plain doRight report.
-                string base64 = this.CaptureScreenshot2(new Rect(s, s, screen_width_new, screen_height_new));
+                string base64 = this.CaptureScreenshot2(new Rect(0, 0, screen_width_new, screen_height_new));
 
 
                 AIInterface ai = new AIInterface();
@@ -300,24 +299,22 @@ public class DrawlineLogic : BaseLogic {
             else if (elementInfo.type == "findsame")
             {
                 Debug.Log("找相同");
-                ElementInfo eleInfotest = elementInfo;
-				if (eleInfotest.drawingboard != "")
+				if (elementInfo.drawingboard != "")
 				{
-					SetBackground(eleInfotest.drawingboard);
+					SetBackground(elementInfo.drawingboard);
 				}
                 eleInfo = elementInfo;
-                InitFindSameElement(eleInfotest);
+                InitFindSameElement(elementInfo);
             }
 			 else if (elementInfo.type == "drawbackground")
 			 {
 				 Debug.Log("找相同");
-				 ElementInfo eleInfotest = elementInfo;
-				 if (eleInfotest.drawingboard != "")
+				 if (elementInfo.drawingboard != "")
 				 {
-					 SetBackground(eleInfotest.drawingboard);
+					 SetBackground(elementInfo.drawingboard);
 				 }
 				 eleInfo = elementInfo;
-				 InitdrawbackgroundElement(eleInfotest);
+				 InitdrawbackgroundElement(elementInfo);
 			 }
         }
 
@@ -546,7 +543,6 @@ public class DrawlineLogic : BaseLogic {
 
         // A stroke passes if it matches target_points; target_points2 with the reversed order is
         // built but not used by this check.
-        List<Vector3> actual_positions = panel.ScreenPositions;
         if (DrawlinePanel.IsSame(panel.ScreenPositions, target_points) == true ) 
         {
 			Debug.Log("Near");

@@ -185,7 +185,6 @@ public class MoveDrawElement : MonoBehaviour
     /// </summary>
     public void MoveAllFollowWithMe()
     {
-        Vector3 vector = Input.mousePosition - this.beginoffset;
         List<MoveResultElement> reserved_moveresult_list = GameObject.Find("DrawBoard(Clone)").GetComponent<DrawBoard>().reserved_moveresult_list;
         for (int i = 0; i < reserved_moveresult_list.Count; i++)
         {

@@ -74,10 +74,7 @@ public class SplitLogic : BaseLogic
 #if UNITY_ANDROID
         AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-        androidJavaObject.Call("doOperate", new object[]
-        {
-            str
-        });
+        androidJavaObject.Call("doOperate", str);
 #elif UNITY_IOS
         doOperate(str);
 #endif
@@ -146,7 +143,6 @@ public class SplitLogic : BaseLogic
                 Debug.Log("moveresult.point");
                 GameObject canvas = GameObject.Find("Canvas");
                 GameObject fruitObject = UnityEngine.Object.Instantiate<GameObject>((GameObject)Resources.Load("Fruit"));
-                GameObject gameObject3 = (GameObject)Resources.Load("SplitFruit");
                 fruitObject.transform.parent = canvas.transform;
                 Fruit fruit = fruitObject.GetComponent<Fruit>();
                 this.SetBackground(pointInfo.drawresulturl);
@@ -211,8 +207,7 @@ public class SplitLogic : BaseLogic
                 yield return new WaitForSeconds(1f);
                 this.SetBackground(moveresult.drawresulturl);
             }
-            int num = i;
-            i = num + 1;
+            i++;
         }
         yield return new WaitForSeconds(1.5f);
         // Incremented before InitCutFruit so that it builds the next round, or reports doRight
