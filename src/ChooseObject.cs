@@ -993,7 +993,7 @@ public class ChooseObject : MonoBehaviour
 	{
 		if(clickeffect == "scaling")
 		{
-			transform.localScale = new Vector3(1f,1f,1f);
+			transform.localScale = Vector3.one;
 		}
 	}
 	/// <summary>

@@ -342,7 +342,7 @@ public class DrawlineLogic : BaseLogic {
 
 			ChooseObject chooseObject = obj.GetComponent<ChooseObject>();
 
-			chooseObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			chooseObject.transform.localScale = Vector3.one;
 
 			float fleft = Convert.ToSingle(elementInfo.questions[i].left);
 			float ftop = Convert.ToSingle(elementInfo.questions[i].top);
@@ -402,7 +402,7 @@ public class DrawlineLogic : BaseLogic {
 
             ChooseObject chooseObject = obj.GetComponent<ChooseObject>();
 
-            chooseObject.transform.localScale = new Vector3(1f, 1f, 1f);
+            chooseObject.transform.localScale = Vector3.one;
 
             float fleft = Convert.ToSingle(elementInfo.questions[i].left);
             float ftop = Convert.ToSingle(elementInfo.questions[i].top);

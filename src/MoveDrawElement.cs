@@ -43,7 +43,7 @@ public class MoveDrawElement : MonoBehaviour
     private void Start()
     {
         // headdir 1 keeps the default facing; -1 turns the right axis to point left.
-        base.transform.right = new Vector3(1f, 0f, 0f) * (float)this.headdir;
+        base.transform.right = Vector3.right * this.headdir;
         if (this.action == "follow")
         {
             this.direction = false;
@@ -78,7 +78,7 @@ public class MoveDrawElement : MonoBehaviour
         {
             return;
         }
-        base.transform.localScale = Vector3.one * 1f;
+        base.transform.localScale = Vector3.one;
         // Once the board accepts a drop, triggered is set and the element is hidden, so it never
         // reports again.
         if (!this.triggered && base.transform.parent.GetComponent<DrawBoard>().ReceiveDrop(this))
@@ -137,7 +137,7 @@ public class MoveDrawElement : MonoBehaviour
         {
             return;
         }
-        base.transform.localScale = Vector3.one * 1f;
+        base.transform.localScale = Vector3.one;
     }
 
     /// <summary>
