@@ -76,7 +76,7 @@ public class DrawlineLogic : BaseLogic {
         screen_height = canvas.GetComponent<RectTransform>().sizeDelta.y;
     }
 
-    IEnumerator Bbbb()
+    IEnumerator WaitOneMinute()
     {
         yield return new WaitForSeconds(60f);
     }

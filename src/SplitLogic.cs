@@ -47,7 +47,7 @@ public class SplitLogic : BaseLogic
         this.screen_height = canvas.GetComponent<RectTransform>().sizeDelta.y;
     }
 
-    private System.Collections.IEnumerator Bbbb()
+    private System.Collections.IEnumerator LoadSamplePageLater()
     {
         yield return new WaitForSeconds(30f);
         string strInput = "[{\"script\":\"0\",\"answer\":{\"answer\":6,\"rightblock\":0,\"wrongsound\":\"https://static.courseware.example/ai_courseware/lesson1/wrong.mp3\",\"wrongduration\":2000,\"selectpoint\":[],\"points\":[{\"action\":\"cutfruit\",\"elementid\":1,\"point\":[{\"x\":\"0.5\",\"y\":\"0.5\"},{\"x\":\"0.5\",\"y\":\"0.8\"}],\"clickeffect\":\"\",\"hueShift\":\"\",\"rawedge\":\"0\",\"sound\":\"right\",\"drawresulturl\":\"http://203.0.113.37/ai_courseware/lesson48/1/1/2/2/3.png\"},{\"action\":\"cutfruit\",\"elementid\":10,\"point\":[{\"x\":\"0.28\",\"y\":\"0.55\"},{\"x\":\"0.35\",\"y\":\"0.35\"}],\"clickeffect\":\"\",\"hueShift\":\"\",\"rawedge\":\"0\",\"sound\":\"right\",\"drawresulturl\":\"http://203.0.113.37/ai_courseware/lesson48/1/1/2/2/4.png\"},{\"action\":\"cutfruit\",\"elementid\":100,\"point\":[{\"x\":\"0.35\",\"y\":\"0.35\"},{\"x\":\"0.42\",\"y\":\"0.55\"}],\"clickeffect\":\"\",\"hueShift\":\"\",\"rawedge\":\"0\",\"sound\":\"right\",\"drawresulturl\":\"http://203.0.113.37/ai_courseware/lesson48/1/1/2/2/5.png\"}],\"rightsound\":\"https://static.courseware.example/ai_courseware/lesson1/right.mp3\",\"righturl\":\"https://static.courseware.example/ai_courseware/lesson3/youareright.gif\",\"rightduration\":4500,\"name\":\"\",\"wrongurl\":\"\"},\"elementid\":0,\"drawingboardtop\":\"\",\"type\":\"cutfruit\",\"questions\":[],\"drawingboard\":\"http://203.0.113.37/ai_courseware/lesson48/1/1/2/2/3.png\"}]";
