@@ -301,7 +301,8 @@ public class WebPic : MonoBehaviour
             AnimatedGifPlayer player = gif.GetComponent<AnimatedGifPlayer>();
        
             {
-                player.FileName = File.Exists(ReplacelocalImg2(url)) ? ReplacelocalImg2(url) : url;
+                string localpath = ReplacelocalImg2(url);
+                player.FileName = File.Exists(localpath) ? localpath : url;
             }
             player.AutoPlay = true;
             player.Init(true);
